@@ -1,0 +1,114 @@
+using QuaveRia;
+using WAPlayer.Core;
+using WAPlayer.Menu;
+using static QuaveRia.ObjectsWOITypeDefine;
+using BlitzEngine;
+using System;
+
+namespace WAPlayer.Adventures.Logic
+{
+	public class GoldCoinLogic : BaseLogic
+	{
+		public override void Update(int i, Level level, WOI woi)
+		{
+			if (woi.TileTypeCollision == 0)
+			{
+				woi.TileTypeCollision = 1;
+				woi.TileX = (int)GameMath.Floor(woi.X);
+				woi.TileY = (int)GameMath.Floor(woi.Y);
+				woi.TileX2 = (int)GameMath.Floor(woi.X);
+				woi.TileY2 = (int)GameMath.Floor(woi.Y);
+			}
+			float heightOffset = 0f;
+			if (GlobalDefines.WAEpisode == Episodes.Marvin1)
+			{
+				heightOffset = 0.4f;
+			}
+			if (woi.Active < 1001)
+			{
+				woi.Yaw += 10f;
+				if (woi.Active > 600)
+				{
+					woi.Z = 0.2f + (float)(1000 - woi.Active) / 400f + heightOffset;
+				}
+				else
+				{
+					woi.Z = 1.2f + heightOffset;
+				}
+				if (woi.Active == 400)
+				{
+					for (int p = 1; p <= 20; p++)
+					{
+						Particles.AddParticle(19, (float)woi.TileX + 0.5f, 1.6f, -(float)woi.TileY - 0.5f, (float)GameMath.Rand(0, 360), 0.15f, GameMath.Rnd(-0.035f, 0.035f), GameMath.Rnd(-0.015f, 0.015f), GameMath.Rnd(-0.035f, 0.035f), 0f, 0f, 0f, 0f, 0f, 50, 3, 255, 255, 255);
+					}
+				}
+				if (woi.Active < 600)
+				{
+					woi.ScaleXAdjust = (float)woi.Active / 600f;
+					woi.ScaleYAdjust = (float)woi.Active / 600f;
+					woi.ScaleZAdjust = (float)woi.Active / 600f;
+					return;
+				}
+			}
+			else
+			{
+				woi.Yaw += 3f;
+				woi.Z = 0f + heightOffset;
+				int distance = (int)AdventuresCore.Maximum2((float)Math.Abs(woi.TileX - GameObjects[AdventuresCore.PlayerObject].TileX), (float)Math.Abs(woi.TileY - GameObjects[AdventuresCore.PlayerObject].TileY));
+				if (GameObjects[AdventuresCore.PlayerObject].MovementTimer == 0 && distance == 0)
+				{
+					if (woi.ObjType == 171)
+					{
+						if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & (int)Math.Pow(2.0, 4.0)) > 0)
+						{
+							int[,] objectTileLogic = AdventuresCore.ObjectTileLogic;
+							int tileX = woi.TileX;
+							int tileY = woi.TileY;
+							objectTileLogic[tileX, tileY] -= (int)Math.Pow(2.0, 4.0);
+						}
+						AdventuresCore.PlayerCoins++;
+						AdventuresCore.PlayerCoinsCollected++;
+						AdventuresCore.CurrentAdventureCoins++;
+						woi.ActivationType = 0;
+						woi.ActivationSpeed = 20;
+						ObjectsCore.DeactivateObject(woi);
+						Sound.PlaySoundFX(12, -1, -1);
+						Sound.PlaySoundFX(173, -1, -1);
+						return;
+					}
+					if ((float)AdventuresCore.NofInventoryItems < Math.Pow((double)AdventuresCore.InventorySize, 2.0))
+					{
+						if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & (int)Math.Pow(2.0, 4.0)) > 0)
+						{
+							int[,] objectTileLogic2 = AdventuresCore.ObjectTileLogic;
+							int tileX2 = woi.TileX;
+							int tileY2 = woi.TileY;
+							objectTileLogic2[tileX2, tileY2] -= (int)Math.Pow(2.0, 4.0);
+						}
+						woi.ActivationType = 0;
+						woi.ActivationSpeed = 20;
+						ObjectsCore.DeactivateObject(woi);
+						Sound.PlaySoundFX(12, -1, -1);
+						Sound.PlaySoundFX(173, -1, -1);
+						MenuIcons.AddItemToInventory(-1, 2031, -1, 69, "Token", "Play!");
+						MenuDefine.IconSize[8] = 601;
+						float iconOffset = 0f;
+						if (GlobalDefines.Widescreen && Player.WideIcons)
+						{
+							iconOffset = 0.82f;
+						}
+						for (int j = 0; j <= 359; j += 10)
+						{
+							Particles.AddParticle2(16, 1.74f + 0.5f * GameMath.Sin((float)j) + iconOffset, 1.63f + 0.5f * GameMath.Cos((float)j), 5f, 0f, 0.08f, -0.01f * GameMath.Sin((float)j), -0.01f * GameMath.Cos((float)j), 0f, 0f, -0.001f, 0f, 0f, 0f, 50, 2, 255, 255, 255);
+						}
+						woi.ID = -1;
+						return;
+					}
+					MenuDefine.MessageLineText1 = "You Cannot Carry Any More";
+					MenuDefine.MessageLineText2 = "";
+					MenuDefine.MessageLineTimer = 100;
+				}
+			}
+		}
+	}
+}
