@@ -392,7 +392,7 @@ namespace WALauncher
                                 CustomHubs.CustomHubID++;
 
                                 // wrap around
-                                if (CustomHubs.CustomHubID > CustomHubs.CompleteHubs.Count)
+                                if (CustomHubs.CustomHubID >= CustomHubs.CompleteHubs.Count)
                                 {
                                     CustomHubs.CustomHubID = 0;
                                 }
@@ -404,9 +404,10 @@ namespace WALauncher
                                 // wrap around
                                 if (CustomHubs.CustomHubID < 0)
                                 {
-                                    CustomHubs.CustomHubID = CustomHubs.CompleteHubs.Count;
+                                    CustomHubs.CustomHubID = CustomHubs.CompleteHubs.Count - 1;
                                 }
                             }
+                            fixWA = true;
                         }
                         
                         // else we're going through the WA episode switch
@@ -493,6 +494,7 @@ namespace WALauncher
 
                         // fix other stuff / re-init
                         Blitz3D.PlaySound(Loader.SoundFX1);
+                        Blitz3D.Delay(200);
                         Blitz3D.EndGraphics();
                         Logger.Info("Ending current loader instance...");
                         return;

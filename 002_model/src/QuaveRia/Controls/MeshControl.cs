@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using BlitzEngine;
 
-using Util;
+using QuaveRia.Util;
 
 namespace QuaveRia
 {
@@ -2137,7 +2137,7 @@ namespace QuaveRia
             // See if the texture has already been loaded
             var j = 0;
             var EntryFound = false;
-            for (j = 0; j < GlobalGraphicsDefine.NofCustomTextures; j++)
+            for (j = 1; j <= GlobalGraphicsDefine.NofCustomTextures; j++)
             {
                 if (GlobalGraphicsDefine.CustomTextureName[j] == textureName)
                 {
@@ -2149,7 +2149,7 @@ namespace QuaveRia
             if (!EntryFound)
             {
                 // Not found; add to the list and load it
-                j = j + 1;
+                j = GlobalGraphicsDefine.NofCustomTextures + 1;
                 GlobalGraphicsDefine.NofCustomTextures = j;
                 GlobalGraphicsDefine.CustomTextureName[j] = textureName;
                 switch (ext)
@@ -2271,7 +2271,7 @@ namespace QuaveRia
 
             int j;
             var EntryFound = false;
-            for (j = 0; j < GlobalGraphicsDefine.NofCustomMeshes; j++)
+            for (j = 1; j <= GlobalGraphicsDefine.NofCustomMeshes; j++)
             {
                 if (GlobalGraphicsDefine.CustomModelName[j] == modelName)
                 {
@@ -2283,7 +2283,7 @@ namespace QuaveRia
             if (!EntryFound)
             {
                 // Not found; add to the list and load it
-                j = j + 1;
+                j = GlobalGraphicsDefine.NofCustomMeshes + 1;
                 GlobalGraphicsDefine.NofCustomMeshes = j;
                 GlobalGraphicsDefine.CustomModelName[j] = modelName;
                 GlobalGraphicsDefine.CustomModelMesh[j] = Blitz3D.LoadMesh(modelName);

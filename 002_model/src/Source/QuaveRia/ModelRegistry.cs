@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Model = QuaveRia.Model;
-using Blitz3D;
-using Render = QuaveRia.Render;
 
 namespace QuaveRia
 {
@@ -143,6 +141,11 @@ namespace QuaveRia
             RegisterModel("!Barrel3", new Model.ObjectModelBarrel3());
             RegisterModel("!MagicTurret", new Model.ObjectModelMagicTurret());
             RegisterModel("!Prism", new Model.ObjectModelPrism());
+        }
+
+        static ModelRegistry()
+        {
+            InitModels();
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using BlitzEngine;
 
 using static BlitzEngine.Blitz3D;
 
@@ -53,7 +54,7 @@ namespace QuaveRia
 
 
 
-        public static void AddParticle(int tex, float x, float y, float z, float angle, float size, float dx, float dy, float dz, float dangle, float dsize, float ddx, float ddy, float ddz, int lifeSpan, int orient, int red=255, int green=255, int blue=255)
+        public static void AddParticle(int tex, float x, float y, float z, float angle, float size, float dx, float dy, float dz, float dangle, float dsize, float ddx, float ddy, float ddz, int lifeSpan, int orient = 3, int red=255, int green=255, int blue=255)
         {
             Particle p = new Particle();
 

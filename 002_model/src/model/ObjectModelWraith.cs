@@ -1,0 +1,10 @@
+using BlitzEngine;
+
+namespace QuaveRia.Model {
+    public class ObjectModelWraith : ObjectModel {
+        public override bool CreateModel(ObjectsWOITypeDefine.WOI woi, bool complete = false, bool showHidden = false) {
+            woi.Entity = Blitz3D.CopyEntity(GlobalGraphicsDefine.WraithMesh);
+            return true;
+        }
+    }
+}

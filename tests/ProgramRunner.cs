@@ -1,0 +1,67 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+
+namespace Tests
+{
+    // Runs a built program of the repository's bin/ with Mono, driven by a stand-in input script (BLITZ_INPUT).
+    public static class ProgramRunner
+    {
+        public static string BinDir
+        {
+            get
+            {
+                string dir = Path.GetDirectoryName(new Uri(typeof(ProgramRunner).Assembly.CodeBase).LocalPath); // not the shadow copy
+                while (dir != null && !File.Exists(Path.Combine(dir, "bin", "BlitzEngine.dll")))
+                {
+                    dir = Path.GetDirectoryName(dir);
+                }
+                return Path.Combine(dir, "bin");
+            }
+        }
+
+        public static string NewWorkDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "watest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        // exitCode is -1 when the program was still running after timeoutMs and was killed
+        public static (int ExitCode, string Output) RunProgram(string exeName, string workDir, string script, int timeoutMs = 60000)
+        {
+            string scriptFile = Path.Combine(workDir, "input.script");
+            File.WriteAllText(scriptFile, script ?? "");
+            var psi = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(BinDir, exeName) + "\"")
+            {
+                WorkingDirectory = workDir,
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            psi.EnvironmentVariables["BLITZ_INPUT"] = scriptFile;
+            var output = new StringBuilder();
+            using (var p = new Process { StartInfo = psi })
+            {
+                p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+                p.ErrorDataReceived += (s, e) => { };
+                p.Start();
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
+                int exitCode = -1;
+                if (p.WaitForExit(timeoutMs))
+                {
+                    p.WaitForExit();
+                    exitCode = p.ExitCode;
+                }
+                else
+                {
+                    p.Kill();
+                    p.WaitForExit(5000);
+                }
+                lock (output) return (exitCode, output.ToString());
+            }
+        }
+    }
+}
