@@ -1,5 +1,6 @@
 using System;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using QuaveRia;
 using static QuaveRia.ObjectsWOITypeDefine;
 using WAPlayer.Adventures;

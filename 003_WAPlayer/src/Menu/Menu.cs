@@ -6,7 +6,7 @@ using QuaveRia;
 using WAPlayer.Adventures;
 using WAPlayer.Menu;
 using QuaveRia.Util;
-using QuaveRia.UserInterface;
+using Level = WAPlayer.Adventures.Level;
 using static WAPlayer.Adventures.AdventuresCore;
 
 namespace WAPlayer.Menu;
@@ -360,7 +360,7 @@ public static class Menu {
         }
     }
 
-    public static void SelectSpell(int i, int invenIcon)
+    public static void SelectSpell(int i, int invenIcon = -1)
     {
         SpellData.Restore();
         string s = null, d = null;

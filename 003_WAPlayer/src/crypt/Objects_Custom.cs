@@ -1,32 +1,16 @@
 using QuaveRia;
 using WAPlayer.Core;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using static BlitzEngine.Blitz3D;
-using static QuaveRia.Constants;
 using static QuaveRia.GameMath;
-using static QuaveRia.GameInput;
-using static QuaveRia.KeyInputBinding;
-using static QuaveRia.WAGraphics;
 using static QuaveRia.GlobalDefines;
-using static QuaveRia.MouseInput;
 using static QuaveRia.MeshControl;
-using static QuaveRia.CameraControl;
 using static QuaveRia.ObjectsWOITypeDefine;
 using static QuaveRia.GlobalGraphicsDefine;
-using static QuaveRia.GlobalLanguageVariables;
-using static QuaveRia.Bobs;
-using static QuaveRia.Message;
-using static QuaveRia.Mouse;
 using static QuaveRia.ObjectsWOIType;
 using static QuaveRia.Particles;
-using static QuaveRia.PickObjects;
-using static QuaveRia.RenderFX;
-using static QuaveRia.WASaveDefine;
-using static QuaveRia.Waypoints;
-using static QuaveRia.Minimap;
-using static QuaveRia.HackParticles;
 using static WAPlayer.Adventures.AdventuresCore;
-using static WAPlayer.Adventures.Constants;
 using static WAPlayer.Adventures.Objects_Tiles;
 
 namespace WAPlayer.Adventures

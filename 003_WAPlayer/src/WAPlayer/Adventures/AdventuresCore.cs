@@ -466,7 +466,7 @@ namespace WAPlayer.Adventures
             LoadPlayer(GlobalDefines.GlobalDirName + "/Player Profiles/" + txt + "/Current/playerfile.wpf");
         }
 
-        public static void StartHubLevel(int Level, int x, int y, bool UseXY)
+        public static void StartHubLevel(int Level, int x, int y, bool UseXY = false)
         {
             GameMode = GameStates.InGame;
             AdventureCurrentLevel = Level;
@@ -511,21 +511,7 @@ namespace WAPlayer.Adventures
             Level = Level.LoadLevel(name, complete, true);
             if (!(Path.GetFileName(name).ToLower() == "savelevel.wlv"))
             {
-                CurrentCharm = 0;
-                WAPlayer.Menu.MenuIcons.DeleteIcon(1);
-                SpellActive = false;
-                CurrentSpell = -1;
-                IndigoActive = 0;
-                for (var txt2Num = 0; txt2Num <= 99; txt2Num++)
-                {
-                    if (InventoryItem[txt2Num] == 1001)
-                    {
-                        InventoryTexture[txt2Num] = 23;
-                        CurrentSpellPower = 0;
-                        IndigoActive = 0;
-                        WAPlayer.Menu.MenuIcons.DeleteIcon(0);
-                    }
-                }
+                ObjectsCore.RemoveMagic();
             }
             else if (CurrentSpell >= 0 && CurrentSpellPower > 0)
             {
@@ -1606,7 +1592,7 @@ namespace WAPlayer.Adventures
             Blitz3D.ShowEntity(MouseCursor);
         }
 
-        public static void StartAdventure(string adventureName, AdventureStates status, int number)
+        public static void StartAdventure(string adventureName, AdventureStates status, int number = 0)
         {
             Logger.Info("Starting Adventure: " + adventureName);
 
@@ -1996,7 +1982,7 @@ namespace WAPlayer.Adventures
                     Blitz3D.HideEntity(WAPlayer.Menu.MenuDefine.TitleMenuEntity[1]);
                     Blitz3D.HideEntity(WAPlayer.Menu.MenuDefine.TitleMenuEntity[2]);
                 }
-                else if (WAPlayer.Menu.MenuDefine.menuType == Episodes.Millie_Europe)
+                else if (WAPlayer.Menu.MenuDefine.menuType == Episodes.TurokMenu)
                 {
                     Blitz3D.HideEntity(WAPlayer.Menu.MenuDefine.TitleMenuEntity[0]);
                 }

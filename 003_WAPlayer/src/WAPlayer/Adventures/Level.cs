@@ -461,7 +461,7 @@ namespace WAPlayer.Adventures
         /// <param name="name">Level name.</param>
         /// <param name="complete">Complete mode.</param>
         /// <param name="create">Create?</param>
-        public static Level LoadLevel(string name, bool complete, bool create)
+        public static Level LoadLevel(string name, bool complete = false, bool create = true)
         {
             Level level = new Level();
             level.Load(name, complete, create);
@@ -650,7 +650,7 @@ namespace WAPlayer.Adventures
 
 				if (QuaveRia.GlobalDefines.WAEpisode != QuaveRia.Episodes.Episode1)
 				{
-					if (QuaveRia.GlobalDefines.CompleteCustomHub && AdventuresCore.AdventureCurrentStatus == QuaveRia.AdventureModes.Normal)
+					if (QuaveRia.GlobalDefines.CompleteCustomHub && AdventuresCore.AdventureCurrentStatus == AdventuresCore.AdventureStates.Hub)
 					{
 						Menu.MenuDefine.AdventureTitle4Saving = QuaveRia.IOExtension.ReadBlitzString(file);
 					}

@@ -167,22 +167,7 @@ namespace WAPlayer.Adventures
           }
           ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Caged = false;
           Core.Sound.PlaySoundFX(81);
-          Objects_Tiles.VacateObjectTile(AdventuresCore.PlayerObject);
-          if (ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].MovementTimer > 0)
-          {
-            ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileX = ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileX2;
-            ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY = ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY2;
-            Objects_Tiles.VacateObjectTile(AdventuresCore.PlayerObject);
-          }
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X = ObjectsWOITypeDefine.GameObjects[i].ObjData[0] + 0.5f;
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y = ObjectsWOITypeDefine.GameObjects[i].ObjData[1] + 0.5f;
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileX = ObjectsWOITypeDefine.GameObjects[i].ObjData[0];
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY = ObjectsWOITypeDefine.GameObjects[i].ObjData[1];
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileX2 = ObjectsWOITypeDefine.GameObjects[i].ObjData[0];
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY2 = ObjectsWOITypeDefine.GameObjects[i].ObjData[1];
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].MoveXGoal = ObjectsWOITypeDefine.GameObjects[i].ObjData[0];
-          ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].MoveYGoal = ObjectsWOITypeDefine.GameObjects[i].ObjData[1];
-          Objects_Tiles.OccupyObjectTile(AdventuresCore.PlayerObject, ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileX, ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY);
+          ObjectsCore.TeleportObject(AdventuresCore.PlayerObject, ObjectsWOITypeDefine.GameObjects[i].ObjData[0], ObjectsWOITypeDefine.GameObjects[i].ObjData[1]);
           if (ObjectsWOITypeDefine.GameObjects[i].Status == 1)
           {
             AdventuresCore.PlayerControlMode = AdventuresCore.PlayerControlModes.WaitCastSpell;

@@ -257,12 +257,12 @@ namespace WAPlayer.Core
             }
         }
 
-        public static Sound MyLoadSound(string source)
+        public static BlitzEngine.Sound MyLoadSound(string source)
         {
             Logger.Debug("Loading Sound: " + source);
 
             string encryptedSource = Content.EncryptFileName(source) + ".wdf";
-            Sound sound = Blitz3D.LoadSound(encryptedSource);
+            BlitzEngine.Sound sound = Blitz3D.LoadSound(encryptedSource);
             if (sound == null)
             {
                 if (encryptedSource.ToLower().StartsWith("data/sound/"))

@@ -3,8 +3,7 @@ using BlitzEngine;
 using WAPlayer;
 using WAPlayer.Adventures.Logic;
 using static QuaveRia.GameMath;
-using static QuaveRia.GameStateOld;
-using static QuaveRia.Util;
+using QuaveRia.Util;
 
 namespace WAPlayer.Adventures
 {

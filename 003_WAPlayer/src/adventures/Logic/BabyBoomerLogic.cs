@@ -3,6 +3,7 @@ namespace WAPlayer.Adventures.Logic
 	using System;
 
 	using BlitzEngine;
+	using Sound = WAPlayer.Core.Sound;
 
 	using QuaveRia;
 	using static QuaveRia.ObjectsWOITypeDefine;

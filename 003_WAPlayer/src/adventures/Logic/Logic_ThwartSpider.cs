@@ -1,6 +1,7 @@
 using System;
 using QuaveRia;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Core;
 using WAPlayer.Menu;
 

@@ -6,7 +6,7 @@ using static BlitzEngine.Blitz3D;
 
 using static QuaveRia.GlobalGraphicsDefine;
 using static QuaveRia.GameMath;
-using static WAPlayer.Adventures.Player;
+using static WAPlayer.Player;
 using static WAPlayer.Adventures.AdventuresCore;
 
 namespace WAPlayer.Adventures.Logic {

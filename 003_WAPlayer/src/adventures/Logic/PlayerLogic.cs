@@ -5,7 +5,6 @@ using WAPlayer.Adventures;
 using WAPlayer.Adventures.Logic;
 using WAPlayer.Core;
 using WAPlayer.Menu;
-using WAPlayer.Online;
 using QuaveRia;
 
 namespace WAPlayer.Adventures.Logic
@@ -598,7 +597,7 @@ namespace WAPlayer.Adventures.Logic
 
 
             // Keyboard movement
-            if (Player.KeyboardMode == Player.KeyboardModes.MouseAndKeyboard && AdventuresCore.PlayerControlMode == AdventuresCore.PlayerControlModes.Idle && AdventuresCore.GameMode == AdventuresCore.GameStates.Ingame && QuaveRia.ObjectsWOITypeDefine.GameObjects[i].MovementTimer == 0 &&
+            if (Player.KeyboardMode == Player.KeyboardModes.MouseAndKeyboard && AdventuresCore.PlayerControlMode == AdventuresCore.PlayerControlModes.Idle && AdventuresCore.GameMode == AdventuresCore.GameStates.InGame && QuaveRia.ObjectsWOITypeDefine.GameObjects[i].MovementTimer == 0 &&
                 (!BlitzEngine.Blitz3D.KeyDown(Keys.LeftAlt) || !BlitzEngine.Blitz3D.KeyDown(Keys.RightAlt) || Player.MidnightVault != 5))
             {
                 // DirectInput
@@ -709,7 +708,7 @@ namespace WAPlayer.Adventures.Logic
             }
 
             BlitzEngine.Blitz3D.ScaleEntity(AdventuresCore.LevelCursor, 1, 1, 1);
-            if (Player.MouseGameMode == Player.MouseGameModes.Responsive && AdventuresCore.GameMode == AdventuresCore.GameStates.Ingame)
+            if (Player.MouseGameMode == Player.MouseGameModes.Responsive && AdventuresCore.GameMode == AdventuresCore.GameStates.InGame)
             {
                 switch (AdventuresCore.PlayerControlMode)
                 {

@@ -1,6 +1,7 @@
 namespace WAPlayer.Adventures.Logic
 {
     using BlitzEngine;
+    using Sound = WAPlayer.Core.Sound;
     using System;
     using QuaveRia;
     using static QuaveRia.ObjectsWOITypeDefine;

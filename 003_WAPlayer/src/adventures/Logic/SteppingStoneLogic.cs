@@ -1,6 +1,7 @@
 namespace WAPlayer.Adventures.Logic
 {
     using BlitzEngine;
+    using Sound = WAPlayer.Core.Sound;
     using QuaveRia;
     using static QuaveRia.ObjectsWOITypeDefine;
     using WAPlayer.Core;

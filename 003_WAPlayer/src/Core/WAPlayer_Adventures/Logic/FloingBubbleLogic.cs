@@ -1,5 +1,6 @@
 using System;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Core;
 using QuaveRia;
 

@@ -5,6 +5,7 @@ using QuaveRia;
 using static BlitzEngine.Blitz3D;
 using static WAPlayer.Menu.Menu;
 using static WAPlayer.Adventures.AdventuresCore;
+using Level = WAPlayer.Adventures.Level;
 
 namespace WAPlayer.Menu.Gui
 {

@@ -1,9 +1,9 @@
 using System;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Core;
 using QuaveRia;
-using QuaveRia.Cutscenes;
-using static QuaveRia.ObjectsCore;
+using static WAPlayer.Adventures.ObjectsCore;
 using static QuaveRia.ObjectsWOITypeDefine;
 using static QuaveRia.GlobalDefines;
 

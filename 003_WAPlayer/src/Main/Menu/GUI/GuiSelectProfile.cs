@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Adventures;
 using WAPlayer.Core;
 using QuaveRia;

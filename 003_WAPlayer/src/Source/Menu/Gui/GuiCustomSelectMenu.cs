@@ -3,6 +3,7 @@ using WAPlayer.Menu.Gui;
 namespace WAPlayer.Menu.Gui
 {
     using BlitzEngine;
+    using Sound = WAPlayer.Core.Sound;
     using BlitzEngine.Enums;
     using WAPlayer;
     using WAPlayer.Adventures;

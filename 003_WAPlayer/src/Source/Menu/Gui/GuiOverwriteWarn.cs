@@ -1,4 +1,5 @@
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using System;
 using System.Collections.Generic;
 using QuaveRia;

@@ -1,4 +1,5 @@
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using System.Collections.Generic;
 using QuaveRia;
 using WAPlayer.Adventures;

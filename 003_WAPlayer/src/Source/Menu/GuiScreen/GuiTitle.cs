@@ -4,7 +4,6 @@ using BlitzEngine;
 using WAPlayer.Adventures;
 using WAPlayer.Core;
 using QuaveRia;
-using QuaveRia.Blitz3DLib;
 using static BlitzEngine.Blitz3D;
 using static WAPlayer.Menu.MenuManager;
 using static WAPlayer.Menu.MenuDefine;
@@ -110,7 +109,7 @@ namespace WAPlayer.Menu.Gui
                 RotateEntity(TitleMenuEntity[60], -90, 0, 0);
                 TurnEntity(TitleMenuEntity[60], 0, 5 * (float)GameMath.Sin(MenuTimer % 360), 0);
             }
-            if (menuType == Episodes.WA2)
+            if (menuType == Episodes.T2Classic)
             {
                 PositionEntity(TitleMenuEntity[79], 30 + 2 * (float)GameMath.Sin((MenuTimer / 3) % 360), -10, 10 + 6 * (float)GameMath.Cos((MenuTime / 10) % 360));
                 for (int i = 81; i <= 99; i++)
@@ -184,7 +183,7 @@ namespace WAPlayer.Menu.Gui
 
             if (MenuDefine.MenuTimer < 1000) MenuDefine.MenuTimer++;
 
-            if (MenuDefine.menuType == Episodes.WA2 || MenuDefine.menuType == Episodes.WA2C)
+            if (MenuDefine.menuType == Episodes.T2Classic || MenuDefine.menuType == Episodes.WA2C)
             {
                 if (MenuDefine.MenuTimer > 1000)
                 {
@@ -245,7 +244,7 @@ namespace WAPlayer.Menu.Gui
             if (MenuTimer < 2000)
             {
                 //Display the latest game background and zoom to it
-                if (MenuDefine.menuType == Episodes.WA2)
+                if (MenuDefine.menuType == Episodes.T2Classic)
                 {
                     for (int i = 78; i <= 99; i++) EntityAlpha(TitleMenuEntity[i], 1);
                 }

@@ -2,6 +2,7 @@ namespace WAPlayer.Menu
 {
     using Adventures;
     using BlitzEngine;
+    using Sound = WAPlayer.Core.Sound;
     using BlitzEngine.Enums;
     using Core;
     using WAPlayer.Menu.Gui;

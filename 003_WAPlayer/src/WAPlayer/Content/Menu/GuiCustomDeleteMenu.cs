@@ -1,6 +1,5 @@
 using BlitzEngine;
 using QuaveRia;
-using QuaveRia.MathUtils;
 using WAPlayer.Adventures;
 using WAPlayer.Core;
 using static BlitzEngine.Blitz3D;

@@ -2,7 +2,6 @@ using BlitzEngine;
 using BlitzEngine.Enums;
 using System.IO;
 using QuaveRia;
-using QuaveRia.MathUtils;
 using WAPlayer.Adventures;
 using WAPlayer.Core;
 using static BlitzEngine.Blitz3D;

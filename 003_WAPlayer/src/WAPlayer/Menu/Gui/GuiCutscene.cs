@@ -18,7 +18,7 @@ namespace WAPlayer.Menu.Gui
         {
             if( _scene == 0 )
             {
-                if( MenuDefine.menuType == Episodes.WA2 )
+                if( MenuDefine.menuType == Episodes.TurokMenu )
                 {
                     if( (BBPointer)MenuDefine.TitleMenuEntity[0] == null )	// plain background for new game sequence
                     {
@@ -38,7 +38,7 @@ namespace WAPlayer.Menu.Gui
 
                 Blitz3D.EntityAlpha( MenuDefine.TitleMenuEntity[60], 1 );
 
-                if( MenuDefine.menuType == Episodes.WA1 )
+                if( MenuDefine.menuType == Episodes.Turok3 )
                 {
                     Blitz3D.PositionEntity( MenuDefine.TitleMenuEntity[60], 0, 0.3f, 2 );
                 }
@@ -90,7 +90,7 @@ namespace WAPlayer.Menu.Gui
         {
             if( _scene == 0 )
             {
-                if( MenuDefine.menuType == Episodes.WA1 )
+                if( MenuDefine.menuType == Episodes.Turok3 )
                 {
                     Blitz3D.EntityAlpha( MenuDefine.TitleMenuEntity[1], 1 );
                     Blitz3D.EntityAlpha( MenuDefine.TitleMenuEntity[2], 1 );
@@ -183,7 +183,7 @@ namespace WAPlayer.Menu.Gui
 
                 MenuDefine.DialogTimer += 1;
 
-                if( GlobalDefines.WAEpisode == Episodes.WA2 )
+                if( GlobalDefines.WAEpisode == Episodes.WA1 )
                 {
                     MenuWA1Cutscenes.WA1StartNewGameEffect();
                 }
@@ -201,7 +201,7 @@ namespace WAPlayer.Menu.Gui
 
                 MenuDefine.DialogTimer += 1;
 
-                if( GlobalDefines.WAEpisode == Episodes.WA2 )
+                if( GlobalDefines.WAEpisode == Episodes.WA1 )
                 {
                     MenuWA1Cutscenes.WA1UpdateCutscene2();
                 }
@@ -219,7 +219,7 @@ namespace WAPlayer.Menu.Gui
 
                 MenuDefine.DialogTimer += 1;
 
-                if( GlobalDefines.WAEpisode == Episodes.WA2 )
+                if( GlobalDefines.WAEpisode == Episodes.WA1 )
                 {
                     MenuWA1Cutscenes.WA1UpdateCutscene3();
                 }

@@ -1,4 +1,5 @@
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Adventures;
 using WAPlayer.Core;
 using QuaveRia;
@@ -23,7 +24,7 @@ namespace WAPlayer.Menu.Gui
 
         public override void OnInit()
         {
-            if( MenuDefine.menuType == Episodes.WA2 )
+            if( MenuDefine.menuType == Episodes.TurokMenu )
             {
                 if((BBPointer)MenuDefine.TitleMenuEntity[0] == null) // plain background for new game sequence
                 {
@@ -43,7 +44,7 @@ namespace WAPlayer.Menu.Gui
 
             Blitz3D.EntityAlpha( MenuDefine.TitleMenuEntity[60], 1 );
 
-            if( MenuDefine.menuType == Episodes.WA1 )
+            if( MenuDefine.menuType == Episodes.Turok3 )
             {
                 Blitz3D.PositionEntity( MenuDefine.TitleMenuEntity[60], 0, 0.3f, 2 );
             }

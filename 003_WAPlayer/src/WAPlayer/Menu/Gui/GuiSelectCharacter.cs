@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using QuaveRia;
 using WAPlayer.Core;
 using WAPlayer.Adventures;

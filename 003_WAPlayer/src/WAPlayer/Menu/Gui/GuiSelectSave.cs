@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using static BlitzEngine.Blitz3D;
 using WAPlayer.Adventures;
 using QuaveRia;
@@ -13,6 +14,7 @@ using static WAPlayer.Menu.MenuIcons;
 using static WAPlayer.Core.SoundDefine;
 using System.IO;
 using static WAPlayer.Adventures.AdventuresCore;
+using Level = WAPlayer.Adventures.Level;
 using WAPlayer.Core;
 namespace WAPlayer.Menu.Gui
 {
@@ -45,7 +47,7 @@ namespace WAPlayer.Menu.Gui
         {
             if (_mode == 2)
             {
-                if (menuType == Episodes.Original)
+                if (menuType == Episodes.TurokMenu)
                 {
                     if (TitleMenuEntity[0] == null)
                     {
@@ -100,7 +102,7 @@ namespace WAPlayer.Menu.Gui
             else
             {
                 Blitz3D.HideEntity(DialogBackgroundEntity);
-                if (menuType != Episodes.Original)
+                if (menuType != Episodes.TurokMenu)
                 {
                     for (var s = 78; s <= 99; s++)
                     {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using QuaveRia;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using static BlitzEngine.Blitz3D;
 using static QuaveRia.GameMath;
 

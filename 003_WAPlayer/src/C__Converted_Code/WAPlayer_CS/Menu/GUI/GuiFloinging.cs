@@ -1,4 +1,5 @@
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using System.IO;
 using WAPlayer.Adventures;
 using WAPlayer.Core;

@@ -1,4 +1,5 @@
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using System.Collections.Generic;
 using WAPlayer.Adventures;
 using WAPlayer.Core;
@@ -39,7 +40,7 @@ namespace WAPlayer.Menu.Gui
                 MenuActive[1] = 1;
                 MenuActive[2] = 1;
             }
-            if (AdventureCurrentStatus == AdventureStatus.SinglePlayer)
+            if (AdventureCurrentStatus == AdventureStates.Hub)
             {
                 MenuActive[3] = 1;
                 MenuActive[4] = 1;

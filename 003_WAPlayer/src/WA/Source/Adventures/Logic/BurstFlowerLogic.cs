@@ -1,7 +1,8 @@
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Core;
 using QuaveRia;
-using QuaveRia.ObjectsWOITypeDefine;
+using static QuaveRia.ObjectsWOITypeDefine;
 
 namespace WAPlayer.Adventures.Logic
 {

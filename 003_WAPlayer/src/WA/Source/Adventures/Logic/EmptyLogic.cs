@@ -1,4 +1,4 @@
-using QuaveRia.ObjectsWOITypeDefine;
+using static QuaveRia.ObjectsWOITypeDefine;
 
 namespace WAPlayer.Adventures.Logic
 {

@@ -1,8 +1,9 @@
 using System;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Core;
 using QuaveRia;
-using QuaveRia.ObjectsWOITypeDefine;
+using static QuaveRia.ObjectsWOITypeDefine;
 
 namespace WAPlayer.Adventures.Logic
 {

@@ -3,7 +3,7 @@ using BlitzEngine;
 using WAPlayer.Core;
 using WAPlayer.Menu;
 using QuaveRia;
-using QuaveRia.ObjectsWOITypeDefine;
+using static QuaveRia.ObjectsWOITypeDefine;
 
 namespace WAPlayer.Adventures.Logic
 {

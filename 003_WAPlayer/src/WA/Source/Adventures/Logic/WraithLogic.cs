@@ -1,9 +1,10 @@
 using System;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using WAPlayer.Core;
 using WAPlayer.Menu;
 using QuaveRia;
-using QuaveRia.ObjectsWOITypeDefine;
+using static QuaveRia.ObjectsWOITypeDefine;
 
 namespace WAPlayer.Adventures.Logic
 {

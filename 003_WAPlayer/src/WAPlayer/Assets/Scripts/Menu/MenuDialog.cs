@@ -1,5 +1,6 @@
 using System;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using BlitzEngine.Enums;
 using QuaveRia;
 using WAPlayer.Adventures;
@@ -82,7 +83,7 @@ namespace WAPlayer.Menu
                 MenuDefine.AskAboutRepeat[i] = 0;
             }
 
-            Util.Logger.Debug($"Loading dialog: {dia}");
+            QuaveRia.Util.Logger.Debug($"Loading dialog: {dia}");
             using (var t = new System.IO.BinaryReader(System.IO.File.OpenRead(
                 AdventuresCore.AdventureCurrentStatus == 0
                     ? GlobalDefines.GlobalDirName + "/Player Profiles/" + AdventuresCore.PlayerName + "/Current/Hub/" + dia + ".dia"

@@ -4,6 +4,7 @@ using QuaveRia;
 using System.Collections.Generic;
 using System.IO;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 
 namespace WAPlayer.Menu.Gui
 {
@@ -30,7 +31,7 @@ namespace WAPlayer.Menu.Gui
 
         public override void OnInit()
         {
-            if (MenuDefine.menuType != Episodes.Original)
+            if (MenuDefine.menuType != Episodes.TurokMenu)
             {
                 for (int i = 78; i <= 99; ++i)
                 {
@@ -42,7 +43,7 @@ namespace WAPlayer.Menu.Gui
                     Blitz3D.EntityAlpha(MenuDefine.TitleMenuEntity[79], 0.5f);
                 }
             }
-            else if (MenuDefine.menuType == Episodes.Original)
+            else if (MenuDefine.menuType == Episodes.TurokMenu)
             {
                 if (MenuDefine.TitleMenuEntity[0] == null)
                 {

@@ -3,6 +3,7 @@ using WAPlayer.Core;
 using QuaveRia;
 using System.Collections.Generic;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 
 namespace WAPlayer.Menu.Gui
 {
@@ -25,7 +26,7 @@ namespace WAPlayer.Menu.Gui
 
         public override void OnInit()
         {
-            if (MenuDefine.menuType == Episodes.Original)
+            if (MenuDefine.menuType == Episodes.TurokMenu)
             {
                 if (MenuDefine.TitleMenuEntity[0] == null)
                 {

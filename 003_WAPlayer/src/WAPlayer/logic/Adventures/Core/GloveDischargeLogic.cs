@@ -1,4 +1,5 @@
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using QuaveRia;
 using WAPlayer.Core;
 

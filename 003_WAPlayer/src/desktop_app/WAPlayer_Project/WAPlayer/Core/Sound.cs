@@ -19,7 +19,7 @@ namespace WAPlayer.Core
 			}
 		}
 
-		public static void PlaySoundFX(int i, int x, int y)
+		public static void PlaySoundFX(int i, int x = -1, int y = -1)
 		{
 			if (x == -1 && y == -1)
 			{

@@ -4,6 +4,9 @@ namespace WAPlayer.Core
 {
     public static class SoundDefine
     {
+		// menu clicks in the sound table (Preload.GetSoundFXNames): 130 menuclick, 131 invenopen, 133 LoadGame, 136 menuclick2
+		public enum GameSounds { ChoiceBack = 130, ChoicePress = 131, ChoicePress2 = 133, ChoiceMove = 136 }
+
 		public static Channel MusicChannel;
 
 		public static int CurrentMusic;

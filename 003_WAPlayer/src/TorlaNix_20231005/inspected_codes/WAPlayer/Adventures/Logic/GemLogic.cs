@@ -3,6 +3,7 @@ using WAPlayer.Core;
 using WAPlayer.Menu;
 using static QuaveRia.ObjectsWOITypeDefine;
 using BlitzEngine;
+using Sound = WAPlayer.Core.Sound;
 using System;
 
 namespace WAPlayer.Adventures.Logic

@@ -1,0 +1,4 @@
+namespace WAPlayer.Adventures
+{
+    public enum DestructionTypes { NONE = 0 }
+}
