@@ -494,7 +494,6 @@ namespace WALauncher
 
                         // fix other stuff / re-init
                         Blitz3D.PlaySound(Loader.SoundFX1);
-                        Blitz3D.Delay(200);
                         Blitz3D.EndGraphics();
                         Logger.Info("Ending current loader instance...");
                         return;

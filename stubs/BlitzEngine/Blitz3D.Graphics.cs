@@ -21,6 +21,7 @@ namespace BlitzEngine
         {
             _width = width;
             _height = height;
+            Advance(250); // opening a display takes the clock a quarter second, as a mode switch takes time
         }
 
         public static void Graphics3D(int width, int height, BitDepth depth = BitDepth._0, WindowMode mode = 0) => Graphics(width, height, depth, mode);

@@ -269,8 +269,8 @@ namespace WAPlayer
         private static void UpdateGame()
         {
             Blitz3D.UpdateWorld(1f);
-            Mouse1 = Blitz3D.MouseDown(1);
-            Mouse2 = Blitz3D.MouseDown(2);
+            Mouse1 = Blitz3D.MouseDown(1) || Blitz3D.MouseHit(1);
+            Mouse2 = Blitz3D.MouseDown(2) || Blitz3D.MouseHit(2);
             if (!Mouse1 && !Mouse2)
             {
                 MouseGameMode = MouseGameModes.Responsive;
@@ -294,6 +294,7 @@ namespace WAPlayer
             }
 
             ObjectsCore.ControlObjects(AdventuresCore.Level);
+            if (GlobalDefines.LevelTimer % 30 == 0) QuaveRia.Util.Logger.Info("DBG pick " + AdventuresCore.MousePickX + "," + AdventuresCore.MousePickY + " player " + ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X + "," + ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y + " mode " + AdventuresCore.PlayerControlMode + " " + MouseGameMode + " cam " + Blitz3D.EntityX(GlobalDefines.LevelCamera) + "," + Blitz3D.EntityY(GlobalDefines.LevelCamera) + "," + Blitz3D.EntityZ(GlobalDefines.LevelCamera));
             Particles.ControlParticles();
             Adventures.Level.ControlCamera();
             Adventures.Level.ControlLight();

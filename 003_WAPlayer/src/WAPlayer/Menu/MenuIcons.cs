@@ -124,7 +124,7 @@ namespace WAPlayer.Menu
                     MenuDefine.IconSize[i] = Math.Max(1, MenuDefine.IconSize[i] - 2);
                     size = 1 + 0.3f * GameMath.Sin(MenuDefine.IconSize[i] * 6 % 360);
                 }
-                if (on && Math.Abs(mx - IconX(i)) < 0.25f && Math.Abs(my - IconY(i)) < 0.25f)
+                if (on && Math.Abs(mx - IconX(i)) < 0.22f && Math.Abs(my - IconY(i)) < 0.22f)
                 {
                     over = i;
                     size *= 1.2f;
