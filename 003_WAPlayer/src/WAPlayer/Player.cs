@@ -294,7 +294,6 @@ namespace WAPlayer
             }
 
             ObjectsCore.ControlObjects(AdventuresCore.Level);
-            if (GlobalDefines.LevelTimer % 30 == 0) QuaveRia.Util.Logger.Info("DBG pick " + AdventuresCore.MousePickX + "," + AdventuresCore.MousePickY + " player " + ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X + "," + ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y + " mode " + AdventuresCore.PlayerControlMode + " " + MouseGameMode + " cam " + Blitz3D.EntityX(GlobalDefines.LevelCamera) + "," + Blitz3D.EntityY(GlobalDefines.LevelCamera) + "," + Blitz3D.EntityZ(GlobalDefines.LevelCamera));
             Particles.ControlParticles();
             Adventures.Level.ControlCamera();
             Adventures.Level.ControlLight();
