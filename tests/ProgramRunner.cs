@@ -28,6 +28,19 @@ namespace Tests
             return dir;
         }
 
+        // An input script for one program, one step a second: "X Y [left|right]" (the pointer moves there, then clicks),
+        // a command ("key NAME", "type TEXT", "move X Y"), or a line with its own time ("+60000 key Escape").
+        public static string Script(string program, params string[] steps)
+        {
+            var script = new StringBuilder("@" + program + "\n");
+            foreach (string step in steps)
+            {
+                string[] p = step.Split(' ');
+                script.Append(step[0] == '+' ? step + "\n" : char.IsDigit(step[0]) ? $"+1000 move {p[0]} {p[1]}\n+100 click {step}\n" : "+1000 " + step + "\n");
+            }
+            return script.ToString();
+        }
+
         // exitCode is -1 when the program was still running after timeoutMs and was killed
         public static (int ExitCode, string Output) RunProgram(string exeName, string workDir, string script, int timeoutMs = 60000)
         {

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Text;
 using QuaveRia;
 using Xunit;
 
@@ -14,13 +13,7 @@ namespace Tests.Launcher
         // one step a second: "key NAME", or "X Y left|right" (the pointer moves there, then clicks)
         internal static string Script(params string[] steps)
         {
-            var script = new StringBuilder("@WALauncher\n");
-            foreach (string step in steps)
-            {
-                string[] p = step.Split(' ');
-                script.Append(p[0] == "key" ? "+1000 " + step + "\n" : $"+1000 move {p[0]} {p[1]}\n+100 click {step}\n");
-            }
-            return script.ToString();
+            return ProgramRunner.Script("WALauncher", steps);
         }
 
         internal static string Run(string work, params string[] steps)

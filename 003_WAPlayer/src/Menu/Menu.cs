@@ -650,9 +650,9 @@ public static class Menu {
 
                 MenuDefine.CustomLevelListCompleted[MenuDefine.NofCustomLevels] = 0;
 
-                if (File.Exists(path + "/" + MenuDefine.CustomLevelListFileName[MenuDefine.NofCustomLevels] + "/" +  AdventuresCore.PlayerName + ".score"))
+                if (File.Exists(path + "/" + AdventuresCore.PlayerName + ".score"))
                 {
-                    using (BinaryReader inFile2 = new BinaryReader(File.OpenRead(path + "/" + MenuDefine.CustomLevelListFileName[MenuDefine.NofCustomLevels] + "/" + AdventuresCore.PlayerName + ".score")))
+                    using (BinaryReader inFile2 = new BinaryReader(File.OpenRead(path + "/" + AdventuresCore.PlayerName + ".score")))
                     {
                         int Unused = inFile2.ReadInt32();
                         Unused = inFile2.ReadInt32();
@@ -740,6 +740,16 @@ public static class Menu {
                 }
             }
 
+            if (MenuDefine.SelectedUser == "Gold and Completed") {
+                MenuDefine.NofSelectedUserAdventures = 0;
+                for (int loop = 0; loop < MenuDefine.NofCustomLevels; loop++) {
+                    if (MenuDefine.CustomLevelListCompleted[loop] > 0) {
+                        MenuDefine.NofSelectedUserAdventures++;
+                        MenuDefine.SelectedUserAdventures[MenuDefine.NofSelectedUserAdventures] = loop;
+                    }
+                }
+            }
+
             if (MenuDefine.SelectedUser == "New") {
                 MenuDefine.NofSelectedUserAdventures = 0;
                 if (MenuDefine.NofNewAdventures != 0) {
@@ -763,7 +773,7 @@ public static class Menu {
                     }
                 }
             }
-        } else if (!string.IsNullOrEmpty(MenuDefine.SelectedCustomTag) && MenuDefine.SelectedCustomTag != "Sort by Creators") {
+        } else if (!string.IsNullOrEmpty(MenuDefine.SelectedCustomTag) && MenuDefine.SelectedCustomTag != "Sort By Creators") {
             if (MenuDefine.SelectedCustomTag == "Not Archived") {
                 MenuDefine.NofSelectedUserAdventures = 0;
                 for (int uploop = 0; uploop < MenuDefine.NofCustomLevels; uploop++) {
@@ -802,6 +812,14 @@ public static class Menu {
                 MenuDefine.NofSelectedUserAdventures = 0;
                 for (int cloop = 0; cloop < MenuDefine.NofCustomLevels; cloop++) {
                     if (MenuDefine.CustomLevelListCompleted[cloop] == 1) {
+                        MenuDefine.NofSelectedUserAdventures++;
+                        MenuDefine.SelectedUserAdventures[MenuDefine.NofSelectedUserAdventures] = cloop;
+                    }
+                }
+            } else if (MenuDefine.SelectedCustomTag == "Gold and Completed") {
+                MenuDefine.NofSelectedUserAdventures = 0;
+                for (int cloop = 0; cloop < MenuDefine.NofCustomLevels; cloop++) {
+                    if (MenuDefine.CustomLevelListCompleted[cloop] > 0) {
                         MenuDefine.NofSelectedUserAdventures++;
                         MenuDefine.SelectedUserAdventures[MenuDefine.NofSelectedUserAdventures] = cloop;
                     }
@@ -974,7 +992,7 @@ public static class Menu {
 
     public static bool CheckForCustomTag(string selectedCustomTag, string advFileName) {
         foreach (string path in Directory.EnumerateFiles(GlobalDefines.GlobalDirName + "/Custom/Adventures/" + advFileName)) {
-            if (path.ToUpper().EndsWith(".TAG") && Path.GetFileName(path) == MenuDefine.SelectedCustomTag) {
+            if (path.ToUpper().EndsWith(".TAG") && string.Equals(Path.GetFileNameWithoutExtension(path), selectedCustomTag, StringComparison.OrdinalIgnoreCase)) {
                 return true;
             }
         }
@@ -990,7 +1008,7 @@ public static class Menu {
         {
             using (BinaryReader file = new BinaryReader(File.OpenRead(GlobalDefines.GlobalDirName + "/Custom/Adventures/Current.tags")))
             {
-                do
+                while (!file.EndOfFile())
                 {
                     if (!file.EndOfFile())
                     {
@@ -1002,7 +1020,7 @@ public static class Menu {
                     }
 
                     MenuDefine.NofCustomTags++;
-                } while (!file.EndOfFile());
+                }
             }             
 
             if (MenuDefine.CurrentCustomTagNumber == -1 || MenuDefine.NofCustomTags == 0)

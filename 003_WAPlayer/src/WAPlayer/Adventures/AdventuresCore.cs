@@ -1989,12 +1989,6 @@ namespace WAPlayer.Adventures
             }
 
             Particles.ResetText("Data/Graphics/font.bmp");
-            if (GlobalDefines.WAEpisode == Episodes.Millie_Europe)
-            {
-                WAPlayer.Menu.MenuManager.SetContent(new WAPlayer.Menu.Gui.GuiCutscene(0));
-                return;
-            }
-
             Blitz3D.HideEntity(LevelCursor);
             Blitz3D.HideEntity(MouseCursor);
             Blitz3D.HideEntity(WAPlayer.Menu.MenuDefine.DialogBackgroundEntity);
@@ -2069,6 +2063,12 @@ namespace WAPlayer.Adventures
                         WAPlayer.Menu.MenuDefine.MapPieceTexture[txt2Num] = Content.MyLoadTexture("Data/Graphics/logos/st2.bmp", 1);
                     }
                 }
+            }
+
+            if (GlobalDefines.WAEpisode == Episodes.Millie_Europe)
+            {
+                WAPlayer.Menu.MenuManager.SetContent(new WAPlayer.Menu.Gui.GuiCutscene(0));
+                return;
             }
 
             switch (GlobalDefines.WAEpisode)

@@ -54,6 +54,13 @@ namespace WAPlayer.Adventures
                     break;
 
                 case 8: // (re)start adventure d1 of the hub, a replay when it is the chosen one; in a custom adventure: that one again
+                    if (d1 == 0 && AdventuresCore.AdventureCurrentStatus == AdventuresCore.AdventureStates.Hub)
+                    {
+                        // adventure 0 of a hub: choose a completed adventure to replay
+                        if (System.Array.IndexOf(AdventuresCore.AdventureCompleted, true, 1) > 0) MenuManager.SetContent(new GuiFloinging());
+                        break;
+                    }
+
                     AdventuresCore.DelayData1 = d1;
                     bool replay = d1 > 0 && d1 == AdventuresCore.CurrentReplayAdventure;
                     if (AdventuresCore.AdventureCurrentStatus == AdventuresCore.AdventureStates.Hub)

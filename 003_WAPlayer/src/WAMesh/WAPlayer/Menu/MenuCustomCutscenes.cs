@@ -416,7 +416,7 @@ namespace WAPlayer.Menu
             // End Event...
             if (MenuDefine.MenuTimer == MenuCustomCutscenesDefine.EndEventTimer)
             {
-                Blitz3D.FreeEntity(Player.WaterPlane);
+                if (Player.WaterPlane != null) Blitz3D.FreeEntity(Player.WaterPlane);
                 Player.WaterPlane = null;
 
                 AdventuresCore.EndLevel();

@@ -105,7 +105,7 @@ namespace WAPlayer.Menu.Gui
                     float num = Rnd(0.8f, 1f);
                     ScaleEntity(TitleMenuEntity[i], num, num, num, false);
                     EntityFX(TitleMenuEntity[i], 1);
-                    PositionEntity(TitleMenuEntity[i], Rnd(-60f, -90f), 65f, 145f, false);
+                    PositionEntity(TitleMenuEntity[i], Rnd(-60f, 90f), 65f, 145f, false);
                 }
                 TurnEntity(TitleMenuEntity[i], 0f, 0.5f, 0f, false);
             }
@@ -263,7 +263,7 @@ namespace WAPlayer.Menu.Gui
                     {
                         if (MouseY() >= (90f + i * 26.5f) * GfxHeight / 600f && MouseY() < (90f + (i + 1) * 26.5f) * GfxHeight / 600f && MouseX() < 750 * GfxWidth / 800f)
                         {
-                            if (!string.IsNullOrEmpty(CustomHubListName[i]))
+                            if (!string.IsNullOrEmpty(CustomHubListName[i + CustomLevelListStart]))
                             {
                                 CustomLevelListSelected = i + CustomLevelListStart;
                             }

@@ -61,6 +61,10 @@ namespace WAPlayer.Menu.Gui
                 AdventuresCore.Level = Level.LoadLevel(Player.AdvDirPath + "/Hub/6.wlv");
                 AdventuresCore.Level.Create();
             }
+            else if( _scene == 3 )
+            {
+                MenuDefine.MenuTimer = 0;
+            }
 
             if( AdventuresCore.GameMode == AdventuresCore.GameStates.RucksackOpen || AdventuresCore.GameMode == AdventuresCore.GameStates.RucksackSwap )
             {
