@@ -9,7 +9,8 @@ namespace Tests.Game
     // The game's menu jobs, each run as `mono bin/wg.exe` (800x600) in a fresh folder with an input script.
     public class MenuJobTests
     {
-        // GuiBase: line L of N is hit at y = 15 + 50 * (1 + (10 - N) / 2 + L), 160 < x < 640; the characters are circles
+        // GuiBase: line L of N is hit at y = 15 + 50 * (1 + (10 - N) / 2 + L), 160 < x < 640; the characters are circles;
+        // Bottom: the main menu's "Player: (click to change)" and the hub list's EXIT
         internal const string Any = "400 300", NewProfile = "400 515", Line1 = "400 115", Line2 = "400 165", Ok = "400 440",
             Yes = "400 340", No = "400 390", Stinky = "287 224", Loof = "519 229", Custom = "631 414", Done = "400 465",
             Adventure = "400 265", Hub = "400 315", Load = "400 365", Options = "400 415", Exit = "400 465", Bottom = "400 570",
@@ -68,7 +69,7 @@ namespace Tests.Game
         {
             string work = ProgramRunner.NewWorkDir();
             Assert.Equal("GuiTitle GuiSelectProfile GuiEnterProfile", Run(work, "+20000 key Escape")); // no profile: its name is asked
-            Run(work, "type Ann\\n", Stinky);
+            Run(work, "key Escape", "type Ann\\n", Stinky);
             Assert.Equal("GuiTitle GuiMainMenu", Run(work, "+20000 click " + Any)); // the intro still runs at 20 s
             Directory.Delete(Profile(work, "Ann"), true);
             Assert.Equal("GuiTitle GuiSelectProfile GuiEnterProfile", Run(work, "key Escape"));

@@ -6,6 +6,7 @@ using static Tests.Launcher.LauncherJobTests;
 
 namespace Tests.Launcher
 {
+    [Collection("Globals")]
     public class LauncherRuleTests
     {
         static void WriteOptions(string work, int hubMode, string hub)

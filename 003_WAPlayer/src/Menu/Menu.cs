@@ -679,6 +679,7 @@ public static class Menu {
 		{
 			GetUsers ();
 			MenuDefine.CustomAdventureStart = 0;
+			for (int loop = 0; loop < MenuDefine.SelectedUserAdventures.Length; loop++) MenuDefine.SelectedUserAdventures[loop] = -1;
 			MenuDefine.NofSelectedUserAdventures = 0;
 			for ( int loop = 0; loop < MenuDefine.NofCustomLevels; loop++)  
 			{
