@@ -2305,6 +2305,7 @@ namespace WAPlayer.Adventures
                         }
                         while (txt3 == -999);
                         var txt4 = binaryReader.ReadInt32();
+                        if (txt3 >= 1000) txt3 -= 1000;
                         if (txt3 > 121)
                         {
                             txt3 -= 121;
@@ -2404,7 +2405,7 @@ namespace WAPlayer.Adventures
                                 _ = binaryReader.ReadBlitzString();
                             }
 
-                            if (GlobalDefines.WAEpisode != Episodes.Millie_Europe)
+                            if (ObjectsCore.LevelObjectExtraStrings)
                             {
                                 for (var txt2Num2 = 0; txt2Num2 <= 30; txt2Num2++)
                                 {

@@ -779,7 +779,7 @@ namespace WAPlayer.Adventures
 				{
 					QuaveRia.ObjectsWOIType.WriteObject(file, QuaveRia.ObjectsWOITypeDefine.GameObjects[i], true);
 					
-					if (QuaveRia.GlobalDefines.WAEpisode != QuaveRia.Episodes.Episode1)
+					if (ObjectsCore.LevelObjectExtraStrings)
 					{
 						for (int j = 0; j <= 30; j++)
 						{
@@ -2154,6 +2154,8 @@ namespace WAPlayer.Adventures
             }
 
 			BlitzEngine.Blitz3D.CameraZoom (QuaveRia.GlobalDefines.LevelCamera, QuaveRia.GlobalDefines.CameraZoomLevel + CameraAddZoom);
+			QuaveRia.ObjectsWOITypeDefine.WOI focus = QuaveRia.ObjectsWOITypeDefine.GameObjects[AdventuresCore.CameraFocusObject];
+			BlitzEngine.Blitz3D.PositionEntity (QuaveRia.GlobalDefines.LevelCamera, focus.X + CameraAddXCurrent, 15 + CameraAddYCurrent, -focus.Y - 8 + CameraAddZCurrent);
         }
         
         /// <summary>
@@ -2378,7 +2380,7 @@ namespace WAPlayer.Adventures
 							QuaveRia.IOExtension.ReadBlitzString(reader);
 							QuaveRia.IOExtension.ReadBlitzString(reader);
 
-							for (int j = 1; j <= 31; j++)
+							for (int j = 1; j <= (ObjectsCore.LevelObjectExtraStrings ? 31 : 0); j++)
 							{
 								QuaveRia.IOExtension.ReadBlitzString (reader);
 							}

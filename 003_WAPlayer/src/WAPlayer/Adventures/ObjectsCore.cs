@@ -11,6 +11,9 @@ namespace WAPlayer.Adventures
         public static bool FloingBubbleFlag = false;
         public static bool GrowFlowerFlag = false;
 
+        // a level file holds 31 more strings after each object record, except in episode 1 (Level.Save writes them)
+        public static bool LevelObjectExtraStrings => GlobalDefines.WAEpisode != Episodes.Episode1;
+
         private static readonly string[] LostReasons = { "You were caught!", "You were zapped!", "You were turned to dust!", "You got too close to the lava!", "You were turned to crystal!", "You were caught in the blast!" };
 
         // one frame of every object: its logic, the activation progress, its movement and its entity
@@ -226,7 +229,7 @@ namespace WAPlayer.Adventures
             WOI woi = new WOI();
             ObjectsWOIType.FillObjectWithDefaults(woi);
             file.FillObject(woi);
-            if (GlobalDefines.WAEpisode != Episodes.Episode1)
+            if (LevelObjectExtraStrings)
             {
                 for (int j = 0; j <= 30; j++)
                 {

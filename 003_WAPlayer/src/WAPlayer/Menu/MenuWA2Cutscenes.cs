@@ -13,7 +13,7 @@ namespace WAPlayer.Menu
         {
             Blitz3D.LightColor(Level.SpotLight, 0, 0, 0);
             Blitz3D.LightColor(Level.LevelLight, 0, 0, 0);
-            AdventuresCore.Level.UpdateWater(48, 83, 20);
+            AdventuresCore.Level?.UpdateWater(48, 83, 20);
             Particles.ControlParticles();
             ObjectsCore.ControlObjects(AdventuresCore.Level);
             GlobalDefines.LevelTimer++;

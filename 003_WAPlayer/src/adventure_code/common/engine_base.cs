@@ -57,8 +57,8 @@ namespace WAPlayer.Adventures
                 QuaveRia.ObjectsWOITypeDefine.GameObjects[o].TextureName
             );
 
-            QuaveRia.ObjectsWOITypeDefine.GameObjects[o].X = posX;
-            QuaveRia.ObjectsWOITypeDefine.GameObjects[o].Y = posY;
+            QuaveRia.ObjectsWOITypeDefine.GameObjects[o].X = posX + 0.5f;
+            QuaveRia.ObjectsWOITypeDefine.GameObjects[o].Y = posY + 0.5f;
             QuaveRia.ObjectsWOITypeDefine.GameObjects[o].TileX = (int)Floor(posX);
             QuaveRia.ObjectsWOITypeDefine.GameObjects[o].TileY = (int)Floor(posY);
             QuaveRia.ObjectsWOITypeDefine.GameObjects[o].TileX2 = (int)Floor(posX);

@@ -470,8 +470,8 @@ namespace WAPlayer.Menu.Gui
                                         int j5 = 0;
                                         while (j5 < MenuDefine.NofCustomLevels)
                                         {
-                                            if (MenuDefine.CustomLevelListGems[j5] != MenuDefine.CustomLevelListGemsTotal[j5] && MenuDefine.CustomLevelListCoins[j5] != MenuDefine.CustomLevelListCoinsTotal[j5]
-                                                && MenuDefine.CustomLevelListCompleted[j5] == 0)
+                                            if (MenuDefine.CustomLevelListGems[j5] != MenuDefine.CustomLevelListGemsTotal[j5] || MenuDefine.CustomLevelListCoins[j5] != MenuDefine.CustomLevelListCoinsTotal[j5]
+                                                || MenuDefine.CustomLevelListCompleted[j5] == 0)
                                             {
                                                 j4++;
                                                 MenuDefine.SelectedUserAdventures[j4] = j5;
@@ -1006,8 +1006,8 @@ namespace WAPlayer.Menu.Gui
                                         int j5 = 0;
                                         while (j5 < MenuDefine.NofCustomLevels)
                                         {
-                                            if (MenuDefine.CustomLevelListGems[j5] != MenuDefine.CustomLevelListGemsTotal[j5] && MenuDefine.CustomLevelListCoins[j5] != MenuDefine.CustomLevelListCoinsTotal[j5]
-                                                && MenuDefine.CustomLevelListCompleted[j5] == 0)
+                                            if (MenuDefine.CustomLevelListGems[j5] != MenuDefine.CustomLevelListGemsTotal[j5] || MenuDefine.CustomLevelListCoins[j5] != MenuDefine.CustomLevelListCoinsTotal[j5]
+                                                || MenuDefine.CustomLevelListCompleted[j5] == 0)
                                             {
                                                 j4++;
                                                 MenuDefine.SelectedUserAdventures[j4] = j5;
