@@ -65,7 +65,7 @@ namespace WAPlayer.Menu
             Active[slot] = false;
         }
 
-        // the bar dims and ignores clicks while the player walks
+        // the bar dims and ignores clicks from the click that starts a walk until the button is released
         public static void TurnOnIcons()
         {
             _iconsOn = true;
@@ -113,6 +113,7 @@ namespace WAPlayer.Menu
             float mx = (2f * Blitz3D.MouseX() / Player.GfxWidth - 1) * 5 / zoom;
             float my = (1 - 2f * Blitz3D.MouseY() / Player.GfxHeight) * 5 / zoom * Player.GfxHeight / Player.GfxWidth;
             int over = -1;
+            if (!Player.Mouse1 && !Player.Mouse2) _iconsOn = true;
             for (int i = 0; i <= 79; i++)
             {
                 Entity icon = MenuDefine.IconEntity[i];

@@ -358,7 +358,7 @@ namespace WAPlayer.Menu.Gui
                                         Level.AmbientGreenGoal2 = Level.AmbientGreenGoal;
                                         Level.AmbientBlueGoal2 = Level.AmbientBlueGoal;
                                     }
-                                    AdventuresCore.Level.Save(GlobalDefines.GlobalDirName + "/Player Profiles/" + AdventuresCore.PlayerName + "/SaveFiles/0/SaveLevel.wlv");
+                                    AdventuresCore.Level.Save(GlobalDefines.GlobalDirName + "/Player Profiles/" + AdventuresCore.PlayerName + "/SaveFiles/0/savelevel.wlv");
                                     AdventuresCore.SavePlayer(GlobalDefines.GlobalDirName + "/Player Profiles/" + AdventuresCore.PlayerName + "/SaveFiles/0/playerfile.wpf");
                                 }
                                 Menu.EndMenu();

@@ -63,6 +63,7 @@ namespace WAPlayer.Menu.Gui
             {
                 case 4:
                     Menu.EndMenu();
+                    AdventuresCore.EndLevel();
                     AdventuresCore.EndAdventure();
                     MenuManager.SetContent(new GuiMainMenu());
                     break;
