@@ -41,39 +41,32 @@ namespace Tests
             return script.ToString();
         }
 
-        // exitCode is -1 when the program was still running after timeoutMs and was killed
+        // exitCode is -1 when the program was still running after timeoutMs and was killed, with any game it started.
+        // The test host reads no pipe of its own: the program's output goes through cat to a file, and the shell ends
+        // when every program that holds that pipe (the launcher and the game it starts) has ended.
         public static (int ExitCode, string Output) RunProgram(string exeName, string workDir, string script, int timeoutMs = 60000)
         {
-            string scriptFile = Path.Combine(workDir, "input.script");
+            string scriptFile = Path.Combine(workDir, "input.script"), outputFile = Path.Combine(workDir, "output.txt");
             File.WriteAllText(scriptFile, script ?? "");
-            var psi = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(BinDir, exeName) + "\"")
+            var psi = new ProcessStartInfo("setsid", "bash -o pipefail -c 'mono --debug \"$0\" 2>/dev/null | cat > output.txt' \"" + Path.Combine(BinDir, exeName) + "\"")
             {
                 WorkingDirectory = workDir,
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
+                UseShellExecute = false
             };
             psi.EnvironmentVariables["BLITZ_INPUT"] = scriptFile;
-            var output = new StringBuilder();
-            using (var p = new Process { StartInfo = psi })
+            using (var p = Process.Start(psi))
             {
-                p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
-                p.ErrorDataReceived += (s, e) => { };
-                p.Start();
-                p.BeginOutputReadLine();
-                p.BeginErrorReadLine();
                 int exitCode = -1;
                 if (p.WaitForExit(timeoutMs))
                 {
-                    p.WaitForExit();
                     exitCode = p.ExitCode;
                 }
                 else
                 {
-                    p.Kill();
+                    using (var kill = Process.Start("kill", "-KILL -- -" + p.Id)) kill.WaitForExit();
                     p.WaitForExit(5000);
                 }
-                lock (output) return (exitCode, output.ToString());
+                return (exitCode, File.Exists(outputFile) ? File.ReadAllText(outputFile) : "");
             }
         }
     }
