@@ -48,7 +48,7 @@ namespace Tests
         {
             string scriptFile = Path.Combine(workDir, "input.script"), outputFile = Path.Combine(workDir, "output.txt");
             File.WriteAllText(scriptFile, script ?? "");
-            var psi = new ProcessStartInfo("setsid", "bash -o pipefail -c 'mono --debug \"$0\" 2>/dev/null | cat > output.txt' \"" + Path.Combine(BinDir, exeName) + "\"")
+            var psi = new ProcessStartInfo("setsid", "-w bash -o pipefail -c 'mono --debug \"$0\" 2>/dev/null | cat > output.txt' \"" + Path.Combine(BinDir, exeName) + "\"")
             {
                 WorkingDirectory = workDir,
                 UseShellExecute = false
