@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 
+// one test at a time: the Mono test host then has one program of its own running at most
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     // Runs a built program of the repository's bin/ with Mono, driven by a stand-in input script (BLITZ_INPUT).
