@@ -172,7 +172,6 @@ namespace BlitzEngine
         }
 
         public static void TFormVector(float x, float y, float z, Entity src, Entity dest = null) => TForm(x, y, z, src, dest, false);
-        public static void TFormPoint(float x, float y, float z, Entity src, Entity dest = null) => TForm(x, y, z, src, dest, true);
         public static float TFormedX() => (float)_tx;
         public static float TFormedY() => (float)_ty;
         public static float TFormedZ() => (float)_tz;
@@ -238,7 +237,6 @@ namespace BlitzEngine
 
         public static Entity FindChild(Entity e, string name) => N(e) == null ? null : Find(N(e), name)?.Handle;
         public static void NameEntity(Entity e, string name) { if (N(e) != null) N(e).Name = name ?? ""; }
-        public static string EntityName(Entity e) => N(e)?.Name ?? "";
         public static void HideEntity(Entity e) { if (N(e) != null) N(e).Hidden = true; }
         public static void ShowEntity(Entity e) { if (N(e) != null) N(e).Hidden = false; }
 
@@ -338,7 +336,6 @@ namespace BlitzEngine
         }
 
         public static float PickedX() => _pickX;
-        public static float PickedY() => _pickY;
         public static float PickedZ() => _pickZ;
         public static Entity PickedEntity() => _picked;
 

@@ -25,20 +25,12 @@ namespace BlitzEngine
 
         public static string NextFile(Dir dir) => dir != null && dir.Names.Count > 0 ? dir.Names.Dequeue() : "";
         public static void CloseDir(Dir dir) { dir?.Names.Clear(); }
-        public static void CreateDir(string path) => Directory.CreateDirectory(path);
         public static void DeleteFile(string path) { if (File.Exists(path)) File.Delete(path); }
 
         /// <summary>Deletes an empty folder, as Blitz does.</summary>
         public static void DeleteDir(string path) { if (Directory.Exists(path) && !Directory.EnumerateFileSystemEntries(path).Any()) Directory.Delete(path); }
 
-        /// <summary>0 nothing there, 1 a file, 2 a folder.</summary>
-        public static int FileType(string path) => File.Exists(path) ? 1 : Directory.Exists(path) ? 2 : 0;
-
         // --- streams: little-endian; a string is an int32 length and its bytes
-        public static BlitzFile ReadFile(string path) => File.Exists(path) ? new BlitzFile(File.OpenRead(path)) : null;
-        public static BlitzFile WriteFile(string path) => new BlitzFile(File.Create(path));
-        public static void CloseFile(Stream file) { file?.S.Dispose(); }
-
         static BinaryReader R(Stream f) => new BinaryReader(f.S, Latin1, true);
         static BinaryWriter W(Stream f) => new BinaryWriter(f.S, Latin1, true);
 

@@ -25,7 +25,6 @@ namespace BlitzEngine
 
         // The art files are not in the repository: a loaded mesh is a blank placeholder.
         public static Entity LoadMesh(string path, Entity parent = null) => CreateMesh(parent);
-        public static Entity LoadAnimMesh(string path, Entity parent = null) => CreateMesh(parent);
 
         public static Entity CopyMesh(Entity mesh, Entity parent = null)
         {

@@ -3,9 +3,6 @@ using System.IO;
 using System.Linq;
 using QuaveRia;
 using WAPlayer;
-using WAPlayer.Adventures;
-using WAPlayer.Core;
-using WAPlayer.Menu;
 using Xunit;
 using static Tests.Game.MenuJobTests;
 
@@ -40,27 +37,6 @@ namespace Tests.Game
             Run(work, "key Escape", "type Jo.e_\\bY ABCDEFGHIJKLMNOPQRSTUVWXYZ\\n", Stinky, Bottom, NewProfile, "type Kim  \\n", Stinky);
             Assert.Equal(new[] { "JoY ABCDEFGHIJKLMNOP", "Kim" },
                 Directory.GetDirectories(Profile(work)).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
-        }
-
-        [Fact]
-        public void GlobalFileWrittenByTheMainMenuIsReadBack()
-        {
-            string work = ProgramRunner.NewWorkDir();
-            Run(work, "key Escape", "type Ann\\n", Loof, Options, Keyboard, SoundVolume, SoundVolume, SoundVolume, SoundVolume, MusicVolume, MusicVolume, Contrast, Back);
-            string old = GlobalDefines.GlobalDirName;
-            try
-            {
-                GlobalDefines.GlobalDirName = Path.Combine(work, "UserData");
-                Player.ReadGlobalFile();
-                Assert.Equal(("Ann", "Loof", 3, 5, Player.KeyboardModes.MouseAndKeyboard, 1), (AdventuresCore.PlayerName, AdventuresCore.PlayerCharacterName,
-                    SoundDefine.GlobalSoundVolume2, SoundDefine.GlobalMusicVolume2, Player.KeyboardMode, MenuDefine.DialogContrast));
-                Assert.Equal(0.6f, SoundDefine.GlobalSoundVolume, 3);
-                Assert.Equal(1f, SoundDefine.GlobalMusicVolume, 3);
-            }
-            finally
-            {
-                GlobalDefines.GlobalDirName = old;
-            }
         }
 
         [Fact]

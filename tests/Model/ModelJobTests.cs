@@ -50,7 +50,7 @@ namespace Tests.Model
             var registry = (IDictionary<string, QuaveRia.Model.ObjectModel>)typeof(ModelRegistry)
                 .GetField("_models", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Assert.Equal(95, ModelRegistry.Count);
-            for (int i = 0; i < GlobalGraphicsDefine.ObstacleMesh.Length; i++) Blitz3D.NameEntity(GlobalGraphicsDefine.ObstacleMesh[i], "o" + i);
+            for (int i = 0; i < GlobalGraphicsDefine.ObstacleMesh.Length; i++) Blitz3D.NameEntity(Blitz3D.CreatePivot(GlobalGraphicsDefine.ObstacleMesh[i]), "o" + i);
 
             foreach (string name in registry.Keys.Concat(new[] { "!Obstacle23" }).ToList())
             {
@@ -61,7 +61,7 @@ namespace Tests.Model
                 Assert.True(dropped == (woi.Entity == null), name);
                 Assert.True(NofObjects == (self ? before + 2 : before), name);
                 if (self) Assert.True(GameObjects[before + 1].ModelName == "!Shadow" && GameObjects[before + 1].Parent == before, name);
-                if (name.StartsWith("!Obstacle")) Assert.Equal("o" + name.Substring(9), Blitz3D.EntityName(woi.Entity));
+                if (name.StartsWith("!Obstacle")) Assert.NotNull(Blitz3D.FindChild(woi.Entity, "o" + name.Substring(9)));
             }
 
             // an unknown name is a custom model, loaded once into the cache

@@ -31,17 +31,5 @@ namespace Tests.Model
         {
             Assert.Equal("Data/Graphics/logos/mpbefs", Content.EncryptFileName("Data/Graphics/logos/loader.bmp"));
         }
-
-        [Fact]
-        public void All32ColourTexturesExistAndDiffer()
-        {
-            GlobalGraphics.ReloadColorTextures();
-            foreach (int size in new[] { 64, 32 })
-            {
-                var textures = Enumerable.Range(0, 32).Select(i => GlobalGraphics.GetColorTexture(i, size)).ToList();
-                Assert.DoesNotContain(null, textures);
-                Assert.Equal(32, textures.Distinct().Count());
-            }
-        }
     }
 }

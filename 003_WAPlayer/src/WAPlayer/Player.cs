@@ -158,7 +158,7 @@ namespace WAPlayer
         }
 
         // the launcher's choice (Loader.WriteOptions): hub mode, episode, hub name; the folder by MainLoader.GetGlobalDir
-        public static void ReadLauncherOptions()
+        private static void ReadLauncherOptions()
         {
             int hubMode = 0;
             string hubName = "";
@@ -232,7 +232,7 @@ namespace WAPlayer
         }
 
         // global.wdf: the mirror of what GuiMainMenu.OnInit writes
-        public static void ReadGlobalFile()
+        private static void ReadGlobalFile()
         {
             if (File.Exists(GlobalDefines.GlobalDirName + "/global.wdf"))
             {
