@@ -8,6 +8,8 @@ namespace WALauncher
         public static bool AllowGameSwitch;
         public static bool[] WA = new bool[(int)Episodes.Potooie_Zones + 1];
         public static string[] Versions = new string[(int)Episodes.Potooie_Zones + 1];
+        // each episode's own name: Episodes gives its numbers alias names too, and ToString may pick any of them
+        public static string[] Names = { "No_WA", "QFTRS", "Music_of_Ice", "Potooie_Zones" };
 
         // an official episode is installed when its game data folder is there (GameData/WA<episode>)
         public static void FindEpisodes()

@@ -143,7 +143,7 @@ namespace WALauncher
                 }
                 else if (Loader.HubMode == Loader.HubModes.OfficialHubs && GameSwitch.AllowGameSwitch && Loader.AllowSwitch)
                 {
-                    Blitz3D.Text(0, 450, "WA Episode: " + GlobalDefines.WAEpisode.ToString("g"), false, false);
+                    Blitz3D.Text(0, 450, "WA Episode: " + GameSwitch.Names[(int)GlobalDefines.WAEpisode], false, false);
                 }
 
                 if (Loader.AllowSwitch)

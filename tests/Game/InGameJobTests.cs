@@ -29,12 +29,39 @@ namespace Tests.Game
 
         static string Save(int n) => $"+2000 key Escape\n+1000 move {SaveGame}\n+100 click {SaveGame} left\n+1000 move {75 * n + 25} 175\n+100 click {75 * n + 25} 175 left";
 
-        static string Play(out string output, params string[] steps)
+        static string Play(out string output, params string[] steps) => Play(out output, w => { }, steps);
+
+        static string Play(out string output, Action<string> prepare, params string[] steps)
         {
             string work = ProgramRunner.NewWorkDir();
             WAPlayer.Player.CopyDirFilesWithoutProgress(Path.Combine(ProgramRunner.BinDir, "UserData"), Path.Combine(work, "UserData"));
+            prepare(work);
             output = RunGame(work, ToLevel.Concat(steps).ToArray()).Output;
             return work;
+        }
+
+        // the level made dark (light and ambient 0), with the trinket copied to (x, y) as the custom item subType, ObjData[1] data1
+        static void DarkLevelWith(string work, params (int X, int Y, int SubType, int Data1)[] items)
+        {
+            string file = Path.Combine(work, "UserData/Custom/Adventures/Demo Adventure/1.wlv");
+            var objects = WorldJobTests.Objects(file, out int count, out int rest);
+            byte[] level = File.ReadAllBytes(file);
+            using (var bw = new BinaryWriter(File.Create(file)))
+            {
+                bw.Write(level, 0, count);
+                bw.Write(objects.Count + items.Length);
+                bw.Write(level, count + 4, rest - count - 4);
+                var woi = objects.Single(o => o.ObjType == 179);
+                foreach (var item in items)
+                {
+                    (woi.TileX, woi.TileY, woi.X, woi.Y, woi.SubType, woi.ObjData[1]) = (item.X, item.Y, item.X + .5f, item.Y + .5f, item.SubType, item.Data1);
+                    bw.WriteObject(woi);
+                    for (int j = 0; j < 31; j++) bw.WriteBlitzString("BLA");
+                }
+                bw.Write(level, rest, 4); // edge style, then light and ambient
+                for (int j = 0; j < 6; j++) bw.Write(0);
+                bw.Write(level, rest + 28, level.Length - rest - 28);
+            }
         }
 
         static string Slot(string work, int n, string file = "") => Path.Combine(Profile(work, "Ann"), "SaveFiles/" + n, file);
@@ -112,6 +139,18 @@ namespace Tests.Game
             Assert.Equal(0, One(work, 1, 179).Active);
             LoadPlayer(work, 1);
             Assert.Equal((1001, 9091, 4001, "Trinket"), (A.InventoryItem[0], A.InventoryItem[1], A.InventoryItem[5], A.InventorySubText[5]));
+        }
+
+        [Fact]
+        public void MapAndSpyEyeRunTillAClickAndAWornCharmGoesBackIntoTheRucksack()
+        {
+            // picked up: Spy-Eye (1,2) to cell 1, map piece 5 (2,1) to cell 2, lamp (3,1) to cell 3; the map, then the Spy-Eye, whose end
+            // wears the lamp in the dark (icon 1 "Remove"), which a click on icon 1 takes off
+            string work = Play(out _, w => DarkLevelWith(w, (1, 2, -4, 0), (2, 1, -6, 5), (3, 1, -2, 0)), Tile(1, 1, 1, 2), Tile(1, 2, 2, 1), Tile(2, 1, 3, 1),
+                Rucksack, "680 119", Save(1), "+3000 click 400 300", Rucksack, "600 119", Save(2), "+3000 click 400 300", Save(3), "120 39", Save(4));
+            var charms = new[] { 1, 2, 3, 4 }.Select(n => { LoadPlayer(work, n); return A.CurrentCharm; }).ToList();
+            Assert.Equal(new[] { 4, 3, 1, 0 }, charms);
+            Assert.Equal((2021, 2051, 2001, 2001, "Vision", "Wear"), (A.InventoryItem[1], A.InventoryItem[2], A.InventoryItem[3], A.InventoryItem[4], A.InventorySubText[4], A.InventoryHelpText[4]));
         }
 
         [Fact]

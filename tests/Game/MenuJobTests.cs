@@ -76,6 +76,25 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void IntroRunOutOrADeletedProfileLeadsToAPlayerWhoCanPlay()
+        {
+            // no profile and no click: the name is asked; then Ann; Bob, made later, deletes Ann and plays on as Default
+            string work = ProgramRunner.NewWorkDir();
+            WAPlayer.Player.CopyDirFilesWithoutProgress(Path.Combine(ProgramRunner.BinDir, "UserData"), Path.Combine(work, "UserData"));
+            string[] play = { Adventure, "50 100", "300 100", "160 560", "+4000 move 400 300", "+100 click 400 300 left" };
+            var first = RunGame(work, new[] { "+60000 type Ann\\n", Stinky }.Concat(play).ToArray());
+            Assert.StartsWith("GuiTitle GuiSelectProfile GuiEnterProfile GuiSelectCharacter GuiMainMenu", Screens(first.Output));
+            Assert.Contains("Loading Level: UserData/Player Profiles/Ann/Current/Adventure/1.wlv", first.Output);
+            Run(work, Any, Bottom, NewProfile, "type Bob\\n", Stinky);
+            string ann = Directory.GetDirectories(Profile(work))[0].EndsWith("Ann") ? Line1 : Line2; // the list's order
+            var second = RunGame(work, new[] { Any, Bottom, "move " + ann, "key Delete", Yes }.Concat(play).ToArray());
+            Assert.Equal((0, 0), (first.ExitCode, second.ExitCode));
+            Assert.Contains("GuiDeleteProfileWarn GuiMainMenu GuiCustomSelectMenu", Screens(second.Output));
+            Assert.Contains("Loading Level: UserData/Player Profiles/Default/Current/Adventure/1.wlv", second.Output);
+            Assert.Equal(new[] { "Bob", "Default" }, Directory.GetDirectories(Profile(work)).Select(Path.GetFileName).OrderBy(n => n));
+        }
+
+        [Fact]
         public void NewProfileNeedsANameNotTaken()
         {
             string work = ProgramRunner.NewWorkDir();

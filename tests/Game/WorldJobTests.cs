@@ -45,8 +45,10 @@ namespace Tests.Game
 
         static string Slot(string work, int n, string file) => Path.Combine(Profile(work, "Ann"), "SaveFiles/" + n + "/" + file);
 
-        // the objects of a level file (format of Level.Save)
-        internal static List<WOI> Objects(string file)
+        internal static List<WOI> Objects(string file) => Objects(file, out _, out _);
+
+        // the objects of a level file (format of Level.Save): their count at `count`, the rest of the level from `rest`
+        internal static List<WOI> Objects(string file, out int count, out int rest)
         {
             using (var br = new BinaryReader(File.OpenRead(file)))
             {
@@ -55,6 +57,7 @@ namespace Tests.Game
                 br.ReadBlitzString();
                 br.ReadBlitzString();
                 var objects = new List<WOI>();
+                count = (int)br.BaseStream.Position;
                 for (int n = br.ReadInt32(); n > 0; n--)
                 {
                     var woi = new WOI();
@@ -63,6 +66,7 @@ namespace Tests.Game
                     for (int j = 0; j < 31; j++) br.ReadBlitzString();
                     objects.Add(woi);
                 }
+                rest = (int)br.BaseStream.Position;
                 return objects;
             }
         }
@@ -115,9 +119,10 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void CoinAndGemArePickedUpTheirCountsRiseAndTheyAreGone()
+        public void CoinAndGemCrossedOnAWalkArePickedUpTheirCountsRiseAndTheyAreGone()
         {
-            var (work, _) = Play(Save(1), Tile(1, 1, 2, 2), Tile(2, 2, 2, 4), Save(2));
+            // (2,1) to (2,5): the one shortest way runs over the coin (2,2) and the gem (2,4)
+            var (work, _) = Play(Save(1), Tile(1, 1, 2, 1), Tile(2, 1, 2, 5), "+3000 move 400 300", Save(2));
             Assert.Equal("Gloves coins 0 gems 0", Rucksack(work, 1));
             Assert.Equal("Gloves coins 1 gems 1", Rucksack(work, 2));
             Assert.Equal((1001, 1001, 0, 0), (Active(work, 1, 171), Active(work, 1, 173), Active(work, 2, 171), Active(work, 2, 173)));
@@ -138,7 +143,7 @@ namespace Tests.Game
             Assert.EndsWith("GuiCustomSelectMenu GuiCustomSelectMenu", Screens(output));
             byte[] score = File.ReadAllBytes(Path.Combine(work, "UserData/Custom/Adventures/Demo Adventure/Ann.score"));
             // completed, time, gems, gems total, coins, coins total, score
-            Assert.Equal(new[] { 1, 0, 1, 0, 1 }, new[] { 0, 2, 3, 4, 5 }.Select(i => BitConverter.ToInt32(score, 4 * i)));
+            Assert.Equal(new[] { 1, 0, 1, 1, 1 }, new[] { 0, 2, 3, 4, 5 }.Select(i => BitConverter.ToInt32(score, 4 * i))); // the coin (2,2) on the way
             string old = GlobalDefines.GlobalDirName;
             try
             {

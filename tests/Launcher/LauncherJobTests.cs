@@ -102,6 +102,17 @@ namespace Tests.Launcher
         }
 
         [Fact]
+        public void InstalledEpisodesAreShownByTheirOwnNames()
+        {
+            string work = NewWork();
+            Directory.CreateDirectory(Path.Combine(work, "GameData/WA1"));
+            Directory.CreateDirectory(Path.Combine(work, "GameData/WA3"));
+            string output = Run(work, Show + " left", Hub + " left", "key Escape");
+            Assert.Matches("(?s)WA Episode: QFTRS\n.*WA Episode: Potooie_Zones\n", output);
+            Assert.Equal("2 3 ", ReadOptions(work)); // official hubs, episode 3
+        }
+
+        [Fact]
         public void CtrlRDeletesDisplayFileAndDetectsModesAgain()
         {
             string work = NewWork();

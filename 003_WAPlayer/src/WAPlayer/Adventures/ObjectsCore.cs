@@ -97,6 +97,7 @@ namespace WAPlayer.Adventures
                 woi.Y = woi.TileY + .5f;
                 Objects_Tiles.OccupyObjectTile(i, woi.TileX, woi.TileY);
                 Objects_Tiles.EndMoveTileCheck(i, woi.TileX, woi.TileY);
+                return; // it rests this frame on the tile it reached: pickups wait for MovementTimer 0 there
             }
 
             if (woi.MovementTimer > 0 || !woi.Exists || (woi.MovementType != 10 && woi.MovementType != 13 && woi.MovementType != 14) || (woi.TileX == woi.MoveXGoal && woi.TileY == woi.MoveYGoal))

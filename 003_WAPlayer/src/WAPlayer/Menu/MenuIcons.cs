@@ -179,6 +179,11 @@ namespace WAPlayer.Menu
             {
                 Menu.ToggleSpell();
             }
+            else if (i == 1 && GameMode == GameStates.InGame && MenuDefine.IconHelpText[1] == "Remove")
+            {
+                Menu.SelectCharm(0, -1); // charm 0 is none: the worn one goes back into the rucksack as "Wear"
+                DeleteIcon(1);
+            }
             else if (i >= 10 && rucksack)
             {
                 int k = (i / 10 - 1) * InventorySize + i % 10 - (9 - InventorySize);
@@ -202,6 +207,17 @@ namespace WAPlayer.Menu
                 else if (InventoryHelpText[k] == "Wear")
                 {
                     Menu.SelectCharm((InventoryItem[k] - 2001) / 10 + 1, i);
+                }
+                else if (InventoryItem[k] == 2021 || InventoryItem[k] == 2051)
+                {
+                    // the Spy-Eye (CurrentCharm 3) and the Map (4): PlayerLogic runs them and ends them on a click
+                    GameMode = GameStates.InGame;
+                    CloseRucksack(8);
+                    Blitz3D.HideEntity(LevelCursor);
+                    TurnOffIcons();
+                    CreateIcon(1, 0, InventoryTexture[k], InventoryItem[k] + 1, InventorySubText[k], InventoryHelpText[k]);
+                    CurrentCharm = InventoryItem[k] == 2021 ? 3 : 4;
+                    for (int p = 0; p <= 7 && CurrentCharm == 4; p++) Blitz3D.EntityAlpha(MenuDefine.MapPieceEntity[p], MapPieceFound[p] ? 1 : 0);
                 }
                 else if (InventoryItem[k] != 9091)
                 {

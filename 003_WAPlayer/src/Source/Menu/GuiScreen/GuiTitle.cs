@@ -163,18 +163,24 @@ namespace WAPlayer.Menu.Gui
                 EntityAlpha(TitleMenuEntity[1], 0);
                 EntityAlpha(TitleMenuEntity[2], 0);
                 if (WAEpisode == Episodes.WA1) EndMenu();
-                if (string.IsNullOrEmpty(PlayerName) || !System.IO.File.Exists(GlobalDirName + "/Player Profiles/" + PlayerName + "/Current/playerfile.wpf"))
-                {
-                    SetContent(new GuiSelectProfile());
-                }
-                else
-                {
-                    SetContent(new GuiMainMenu());
-                }
+                OpenProfileOrMainMenu();
            
                 CameraFogRange(LevelCamera, 0.1f, 1000);
             }
             return true;
+        }
+
+        // the last player's main menu, or the profiles when there is none: after a click and when the intro has run out
+        private static void OpenProfileOrMainMenu()
+        {
+            if (string.IsNullOrEmpty(PlayerName) || !System.IO.File.Exists(GlobalDirName + "/Player Profiles/" + PlayerName + "/Current/playerfile.wpf"))
+            {
+                SetContent(new GuiSelectProfile());
+            }
+            else
+            {
+                SetContent(new GuiMainMenu());
+            }
         }
 
         public static void UpdateTitleMenu()
@@ -259,7 +265,7 @@ namespace WAPlayer.Menu.Gui
                 return;
             }
 
-            SetContent(new GuiMainMenu());
+            OpenProfileOrMainMenu();
         }
     }
 }

@@ -70,6 +70,18 @@ namespace WAPlayer.Menu.Gui
                     Sound.PlaySoundFXNow(130);
                     AdventuresCore.PlayerName = "Default";
                     AdventuresCore.PlayerCharacterName = "Stinky";
+                    if (!Directory.Exists(GlobalDefines.GlobalDirName + "/Player Profiles/Default"))
+                    {
+                        // Stinky's looks, as GuiSelectCharacter gives them
+                        AdventuresCore.PlayerTextureBody = 1;
+                        AdventuresCore.PlayerAcc1 = 1;
+                        AdventuresCore.PlayerTexAcc1 = 1;
+                        AdventuresCore.PlayerAcc2 = 0;
+                        AdventuresCore.PlayerTexAcc2 = 0;
+                        AdventuresCore.PlayerSizeX = AdventuresCore.PlayerSizeY = AdventuresCore.PlayerSizeZ = 0.035f;
+                        AdventuresCore.PlayerVoice = 1;
+                        AdventuresCore.CreateNewPlayer();
+                    }
                     MenuManager.SetContent(new GuiMainMenu());
                     break;
 
