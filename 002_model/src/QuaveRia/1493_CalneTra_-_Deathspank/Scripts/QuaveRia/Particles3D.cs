@@ -645,10 +645,10 @@ namespace QuaveRia
 
         public static void ControlLetters()
         {
-            Particle p;
-            for (int i = Particles1.Count - 1; i >= 0; i--)
+            Letter p;
+            for (int i = Letters.Count - 1; i >= 0; i--)
             {
-                p = Particles1[i];
+                p = Letters[i];
 
 
                 switch (p.change)
@@ -714,8 +714,7 @@ namespace QuaveRia
                     p.timer = p.timer - 1;
                     if(p.timer == 0)
                     {
-                        Particles1.Remove(p);
-                        NofParticles = NofParticles - 1;
+                        Letters.Remove(p);
                     }
                 }
             }
