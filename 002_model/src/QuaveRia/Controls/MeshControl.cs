@@ -31,22 +31,26 @@ namespace QuaveRia
                 if (woi.HatEntity != null)
                 {
                     Blitz3D.FreeEntity(woi.HatEntity);
+                    woi.HatEntity = null;
                 }
 
                 if (woi.AccEntity != null)
                 {
                     Blitz3D.FreeEntity(woi.AccEntity);
+                    woi.AccEntity = null;
                 }
 
                 // Clean previous textures
                 if (woi.HatTexture != null)
                 {
                     Blitz3D.FreeTexture(woi.HatTexture);
+                    woi.HatTexture = null;
                 }
 
                 if (woi.AccTexture != null)
                 {
                     Blitz3D.FreeTexture(woi.AccTexture);
+                    woi.AccTexture = null;
                 }
 
                 // Clean the mesh fully
