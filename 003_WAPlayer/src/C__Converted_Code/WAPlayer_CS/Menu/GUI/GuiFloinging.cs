@@ -16,6 +16,11 @@ namespace WAPlayer.Menu.Gui
             EndLevelOnClose = false;
         }
 
+        private static string ReplayMasterPath()
+        {
+            return MenuDefine.InCustomHub ? GlobalDefines.GlobalDirName + @"/Custom/Hubs/" + MenuDefine.InCustomHubNameTruncated + @"/Adventure" + CurrentReplayAdventure + @"/master.dat" : Player.AdvDirPath + @"/Adventure" + CurrentReplayAdventure + @"/master.dat";
+        }
+
         public override void OnInit()
         {
             MenuDefine.CurrentMenuNofItems = 8;
@@ -196,8 +201,8 @@ namespace WAPlayer.Menu.Gui
                     {
                         AdventuresCore.CurrentReplayAdventure++;
                         if (CurrentReplayAdventure == 500) { AdventuresCore.CurrentReplayAdventure = 1; }
-                    } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure]);
-                    using (BinaryReader file = new BinaryReader(File.OpenRead(MenuDefine.InCustomHub ? GlobalDefines.GlobalDirName + @"/Custom/Hubs/" + MenuDefine.InCustomHubNameTruncated + @"/Adventure" + CurrentReplayAdventure + @"/master.dat" : Player.AdvDirPath + @"/Adventure" + CurrentReplayAdventure + @"/master.dat")))
+                    } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure] || !File.Exists(ReplayMasterPath()));
+                    using (BinaryReader file = new BinaryReader(File.OpenRead(ReplayMasterPath())))
                     {
                         AdventuresCore.CurrentReplayAdventureName = file.ReadBlitzString();
                     }
@@ -210,9 +215,9 @@ namespace WAPlayer.Menu.Gui
                         {
                             AdventuresCore.CurrentReplayAdventure++;
                             if (CurrentReplayAdventure == 500) { AdventuresCore.CurrentReplayAdventure = 1; }
-                        } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure]);
+                        } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure] || !File.Exists(ReplayMasterPath()));
                     }
-                    using (BinaryReader file = new BinaryReader(File.OpenRead(MenuDefine.InCustomHub ? GlobalDefines.GlobalDirName + @"/Custom/Hubs/" + MenuDefine.InCustomHubNameTruncated + @"/Adventure" + CurrentReplayAdventure + @"/master.dat" : Player.AdvDirPath + @"/Adventure" + CurrentReplayAdventure + @"/master.dat")))
+                    using (BinaryReader file = new BinaryReader(File.OpenRead(ReplayMasterPath())))
                     {
                         AdventuresCore.CurrentReplayAdventureName = file.ReadBlitzString();
                     }
@@ -223,8 +228,8 @@ namespace WAPlayer.Menu.Gui
                     {
                         AdventuresCore.CurrentReplayAdventure--;
                         if (CurrentReplayAdventure == 0) { AdventuresCore.CurrentReplayAdventure = 499; }
-                    } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure]);
-                    using (BinaryReader file = new BinaryReader(File.OpenRead(MenuDefine.InCustomHub ? GlobalDefines.GlobalDirName + @"/Custom/Hubs/" + MenuDefine.InCustomHubNameTruncated + @"/Adventure" + CurrentReplayAdventure + @"/master.dat" : Player.AdvDirPath + @"/Adventure" + CurrentReplayAdventure + @"/master.dat")))
+                    } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure] || !File.Exists(ReplayMasterPath()));
+                    using (BinaryReader file = new BinaryReader(File.OpenRead(ReplayMasterPath())))
                     {
                         AdventuresCore.CurrentReplayAdventureName = file.ReadBlitzString();
                     }
@@ -237,9 +242,9 @@ namespace WAPlayer.Menu.Gui
                         {
                             AdventuresCore.CurrentReplayAdventure--;
                             if (CurrentReplayAdventure == 0) { AdventuresCore.CurrentReplayAdventure = 499; }
-                        } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure]);
+                        } while (!AdventureCompleted[AdventuresCore.CurrentReplayAdventure] || !File.Exists(ReplayMasterPath()));
                     }
-                    using (BinaryReader file = new BinaryReader(File.OpenRead(MenuDefine.InCustomHub ? GlobalDefines.GlobalDirName + @"/Custom/Hubs/" + MenuDefine.InCustomHubNameTruncated + @"/Adventure" + CurrentReplayAdventure + @"/master.dat" : Player.AdvDirPath + @"/Adventure" + CurrentReplayAdventure + @"/master.dat")))
+                    using (BinaryReader file = new BinaryReader(File.OpenRead(ReplayMasterPath())))
                     {
                         AdventuresCore.CurrentReplayAdventureName = file.ReadBlitzString();
                     }
