@@ -37,7 +37,7 @@ namespace WAPlayer.Menu.Gui.Controls
         {
             foreach (GuiControl control in Controls)
             {
-                control.Draw(Position);
+                control.Draw(new Vector2f(offset.X + Position.X, offset.Y + Position.Y));
             }
         }
     }
