@@ -1082,13 +1082,13 @@ namespace WAPlayer.Menu.Gui
                 }
             }
 
-            if (MenuDefine.CustomLevelListStart > MenuDefine.UsernameCount)
+            if (MenuDefine.CustomLevelListStart > MenuDefine.NofCustomTags)
                 MenuDefine.CustomLevelListStart = 0;
 
             if (MenuDefine.CustomLevelListStart < 0)
             {
                 int tmpTag = 1;
-                while (tmpTag < MenuDefine.UsernameCount)
+                while (tmpTag < MenuDefine.NofCustomTags)
                     tmpTag += i;
 
                 MenuDefine.CustomLevelListStart = tmpTag - i;
