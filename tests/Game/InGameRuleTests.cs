@@ -101,6 +101,12 @@ namespace Tests.Game
             var turtle = ObjectsWOITypeDefine.GameObjects[1];
             (turtle.ObjType, turtle.Status, turtle.TileX, turtle.TileY) = (220, 2, 3, 1);
             Assert.Equal(new[] { true, true, false, false, false }, new[] { (1, 1), (2, 2), (0, 0), (4, 6), (3, 1) }.Select(t => Magic.AllowMagicOnTile(0, t.Item1, t.Item2)));
+
+            // the second Indigo spell lands on a free floor: the marked turtle goes there and is unmarked
+            var spell = ObjectsWOITypeDefine.GameObjects[2];
+            (spell.SubType, spell.ObjData[0], spell.ObjData[1], turtle.Indigo, A.IndigoActive) = (5, 2, 3, 1, 4);
+            Magic.OnMagicReachGoal(2, -1);
+            Assert.Equal((2, 3, 0, 0), (turtle.TileX, turtle.TileY, turtle.Indigo, A.IndigoActive));
         }
 
         static byte[] Bytes(params object[] values)

@@ -134,7 +134,7 @@ namespace WAPlayer.Adventures
           j = -1;
           for (int q = 0; q < ObjectsWOITypeDefine.NofObjects; q++)
           {
-            if (ObjectsWOITypeDefine.GameObjects[q].TileX == 1 && ObjectsWOITypeDefine.GameObjects[q].TileY == 1)
+            if (ObjectsWOITypeDefine.GameObjects[q].Indigo == 1)
             {
               j = q;
             }
