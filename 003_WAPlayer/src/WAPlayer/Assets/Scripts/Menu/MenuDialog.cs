@@ -735,7 +735,7 @@ namespace WAPlayer.Menu
                         Blitz3D.MoveMouse((int)(Player.GfxWidth / 2.0f), (int)((5.5f + MenuDefine.CurrentInterchangeReply + (j / 2.0f)) * Player.GfxHeight / 24.0f));
                     }
                     bool flag = false;
-                    if (Blitz3D.KeyDown(Keys.Return) || (Blitz3D.KeyDown(Keys.NumPadEnter)) && !Player.MenuKeyDown)
+                    if ((Blitz3D.KeyDown(Keys.Return) || Blitz3D.KeyDown(Keys.NumPadEnter)) && !Player.MenuKeyDown)
                     {
                         flag = true;
                         if (MenuDefine.CurrentInterchangeReply == -1)
@@ -829,7 +829,7 @@ namespace WAPlayer.Menu
                         Blitz3D.MoveMouse(Player.GfxWidth / 2, (14 + MenuDefine.CurrentInterchangeReply) * Player.GfxHeight / 24);
                     }
                     bool flag = false;
-                    if (Blitz3D.KeyDown(Keys.Return) || (Blitz3D.KeyDown(Keys.NumPadEnter)) && !Player.MenuKeyDown)
+                    if ((Blitz3D.KeyDown(Keys.Return) || Blitz3D.KeyDown(Keys.NumPadEnter)) && !Player.MenuKeyDown)
                     {
                         flag = true;
                         if (MenuDefine.CurrentInterchangeReply == -1)
