@@ -121,20 +121,31 @@ namespace Tests.Game
                 (MenuDefine.CreditText, MenuDefine.CreditColour) = ((string[])old.CreditText.Clone(), (int[])old.CreditColour.Clone());
                 (GlobalDefines.CompleteCustomHubsDirectory, GlobalDefines.CompleteCustomHubName) = (ProgramRunner.NewWorkDir(), "Mine");
                 Directory.CreateDirectory(GlobalDefines.CompleteCustomHubsDirectory + "/Mine");
-                using (var bw = new BinaryWriter(File.Create(GlobalDefines.CompleteCustomHubsDirectory + "/Mine/hardcodeddata.dat")))
+                void WriteHub(int credits)
                 {
-                    Array.ForEach(new[] { 1, 7, 0, 0, 2, 0, 0, 0, 0 }, bw.Write);
-                    Array.ForEach(new[] { 0, 0, 0, 0 }, bw.Write); // version text and 3 strings empty (length 0)
-                    // 2 ints, start, 1 adventure (cheat flags 0 and 1), no icon and map name, gate keys, widescreen, shards, glyphs, credits
-                    Array.ForEach(new[] { 0, 0, 4, 6, 1, 0, 1, 0, 0, 2, 0, 1, 3, 101, 1, 0, 0, 0, 0, 1 }, bw.Write);
-                    bw.WriteBlitzString("Made by Me");
-                    bw.Write(2);
+                    using (var bw = new BinaryWriter(File.Create(GlobalDefines.CompleteCustomHubsDirectory + "/Mine/hardcodeddata.dat")))
+                    {
+                        Array.ForEach(new[] { 1, 7, 0, 0, 2, 0, 0, 0, 0 }, bw.Write);
+                        Array.ForEach(new[] { 0, 0, 0, 0 }, bw.Write); // version text and 3 strings empty (length 0)
+                        // 2 ints, start, 1 adventure (cheat flags 0 and 1), no icon and map name, gate keys, widescreen, shards, glyphs, credits
+                        Array.ForEach(new[] { 0, 0, 4, 6, 1, 0, 1, 0, 0, 2, 0, 1, 3, 101, 1, 0, 0, 0, 0, credits }, bw.Write);
+                        for (int i = 0; i < credits; i++)
+                        {
+                            bw.WriteBlitzString("Made by Me");
+                            bw.Write(2);
+                        }
+                    }
+                    H.SetupCompleteHubs();
                 }
-                H.SetupCompleteHubs();
+                WriteHub(1);
                 // the 12 lines kept for the player's credits move to 10, the hub's line follows them
                 Assert.Equal((7, 2, 4, 6, true, 2, 101, "Made by Me", 2, old.CreditText[53]), (H.CompleteCustomHubMenuTrack, H.CompleteCustomHubMenuType, H.CompleteCustomHubStartX,
                     H.CompleteCustomHubStartY, H.HubAdventuresCheatDisabled[1], GlobalDefines.GateKeyVersion, Player.CustomShardCMDHub[0, 1], MenuDefine.CreditText[22],
                     MenuDefine.CreditColour[22], MenuDefine.CreditText[10]));
+
+                // the most credits a hub holds: the lines after the last one stay empty
+                WriteHub(250);
+                Assert.Equal(("Made by Me", ""), (MenuDefine.CreditText[22 + 249], MenuDefine.CreditText[22 + 250]));
             }
             finally
             {

@@ -136,8 +136,8 @@ namespace WAPlayer
                     }
 
                     Blitz3D.DebugLog((i).ToString() + (i + ExtraCreditSpaces * inserted + 10).ToString());
-                    MenuDefine.CreditText[i + ExtraCreditSpaces * inserted + 10] = CompleteHubCredits[i + 1];
-                    MenuDefine.CreditColour[i + ExtraCreditSpaces * inserted + 10] = CompleteHubCreditsColor[i + 1];
+                    MenuDefine.CreditText[i + ExtraCreditSpaces * inserted + 10] = i < CompleteHubCreditsSize ? CompleteHubCredits[i + 1] : ("");
+                    MenuDefine.CreditColour[i + ExtraCreditSpaces * inserted + 10] = i < CompleteHubCreditsSize ? CompleteHubCreditsColor[i + 1] : 0;
                 }
                 for (int k = i; k <= i + 10; k++) {
                     MenuDefine.CreditText[k + 10] = ("");
