@@ -41,7 +41,7 @@ namespace WAPlayer.Adventures.Logic {
 							blocked = false;
 						}
 						if (woi.SubType == 4 | woi.SubType == 36 | woi.SubType == 9 | woi.SubType == 41) {
-							if (GameObjects[j].ObjType == 240 | GameObjects[j].SubType == 241 | GameObjects[j].SubType == 242 | GameObjects[j].SubType == 243 | GameObjects[j].SubType == 245) {
+							if (GameObjects[j].ObjType == 240 | GameObjects[j].ObjType == 241 | GameObjects[j].ObjType == 242 | GameObjects[j].ObjType == 243 | GameObjects[j].ObjType == 245) {
 								if (GameObjects[j].ObjData[5] == woi.TileX && GameObjects[j].ObjData[6] == woi.TileY) {
 									blocked = false;
 								} else {
