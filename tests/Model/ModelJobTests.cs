@@ -10,7 +10,7 @@ using static QuaveRia.ObjectsWOITypeDefine;
 
 namespace Tests.Model
 {
-    // The jobs of the QuaveRia library (issue 3), with the globals set up as Preload.PreloadModels leaves them.
+    // The jobs of the QuaveRia library, with the globals set up as Preload.PreloadModels leaves them.
     [Collection("Globals")]
     public class ModelJobTests
     {
