@@ -253,7 +253,7 @@ namespace WALauncher
                             _gfxWindowed++;
 
                             // wrap around
-                            if ((int)_gfxWindowed > 3)
+                            if (_gfxWindowed > WindowMode.WindowedMaximized)
                             {
                                 _gfxWindowed = WindowMode.FullScreen;
                             }
@@ -264,7 +264,7 @@ namespace WALauncher
                             _gfxWindowed--;
 
                             // wrap around
-                            if ((int)_gfxWindowed < 1)
+                            if (_gfxWindowed < WindowMode.FullScreen)
                             {
                                 _gfxWindowed = WindowMode.WindowedMaximized;
                             }
@@ -296,7 +296,7 @@ namespace WALauncher
                                     // wrap around
                                     if (Loader.HubMode > Loader.HubModes.OfficialHubs)
                                     {
-                                        Loader.HubMode = 0;
+                                        Loader.HubMode = Loader.HubModes.Editor;
                                     }
 
                                     // quick fix for complete hubs
@@ -336,7 +336,7 @@ namespace WALauncher
 
 
                                 // actual mutual exclusive game/hub choice code
-                                if (Loader.HubMode == 0) // WA Scene Editor
+                                if (Loader.HubMode == Loader.HubModes.Editor) // WA Scene Editor
                                 {
                                     GlobalDefines.WAEpisode = Episodes.No_WA;
                                     CustomHubs.CustomHubID = -1;
@@ -382,7 +382,7 @@ namespace WALauncher
                     }
 
                     // change episode
-                    if (mouseX >= 0 && mouseX <= 135 && mouseY >= 450 && mouseY <= 480 && Loader.HubMode > 0 && Loader.AllowSwitch)
+                    if (mouseX >= 0 && mouseX <= 135 && mouseY >= 450 && mouseY <= 480 && Loader.HubMode > Loader.HubModes.Editor && Loader.AllowSwitch)
                     {
                         // increment / decrement
                         if (Loader.HubMode == Loader.HubModes.CompleteHubs && CustomHubs.CustomHub)
@@ -603,7 +603,7 @@ namespace WALauncher
                         Logger.Debug("Found invalid gfx mode...Re-testing...");
                         foundInvalidModes = true;
                     }
-                    else if ((int)_gfxWindowed > 3 || (int)_gfxWindowed < 1)
+                    else if (_gfxWindowed > WindowMode.WindowedMaximized || _gfxWindowed < WindowMode.FullScreen)
                     {
                         Logger.Debug("Found invalid gfx window mode...Re-testing...");
                         foundInvalidModes = true;
@@ -745,7 +745,7 @@ namespace WALauncher
             // SCENE EDITOR
             string dir = "UserData";
 
-            if (Loader.HubMode == 0)
+            if (Loader.HubMode == Loader.HubModes.Editor)
             {
                 dir = "UserData";
             }
