@@ -423,10 +423,10 @@ namespace QuaveRia
 		
                 if (particle.lifeSpan > 0)
                 {
-			        float sz = (float)particle.timer / (float)particle.lifeSpan;
+			        float alpha = (float)particle.timer / (float)particle.lifeSpan;
 			        for (int g=0; g<=3; g++)
 			        {
-				        VertexColor(s,nofPart*4+g,particle.red,particle.green,particle.blue,sz);
+				        VertexColor(s,nofPart*4+g,particle.red,particle.green,particle.blue,alpha);
 			        }
 		        }
 
@@ -542,10 +542,10 @@ namespace QuaveRia
 
                 if (particle2.lifeSpan > 0)
                 {
-                    float sz = (float)particle2.timer / (float)particle2.lifeSpan;
+                    float alpha = (float)particle2.timer / (float)particle2.lifeSpan;
                     for (int g = 0; g <= 3; g++)
                     {
-                        VertexColor(s, nofPart * 4 + g, particle2.red, particle2.green, particle2.blue, sz);
+                        VertexColor(s, nofPart * 4 + g, particle2.red, particle2.green, particle2.blue, alpha);
                     }
                 }
 
@@ -747,15 +747,15 @@ namespace QuaveRia
 		        AddTriangle(s,nofPart*4,nofPart*4+2,nofPart*4+3);
 		        AddTriangle(s,nofPart*4+2,nofPart*4+1,nofPart*4+3);
 		
-		        float sz;
+		        float alpha;
                 if (letter.lifeSpan>0) 
-			        sz = (float)letter.timer/(float)letter.lifeSpan;
+			        alpha = (float)letter.timer/(float)letter.lifeSpan;
 		        else
-			        sz=1.0f;
+			        alpha=1.0f;
 
 		        for (int g=0; g<=3; g++)
 		        {
-			        VertexColor(s,nofPart*4+g,(float)letter.red,(float)letter.green,(float)letter.blue,sz);
+			        VertexColor(s,nofPart*4+g,(float)letter.red,(float)letter.green,(float)letter.blue,alpha);
 		        }
                 
 		        nofPart++;

@@ -6,21 +6,21 @@ namespace QuaveRia.Model {
         public override bool CreateModel(ObjectsWOITypeDefine.WOI woi, bool complete = false, bool showHidden = false) {
             if (GlobalDefines.IsPlayer) { // player
                 woi.TextureName = "!T";
-                int d = 0;
+                int typeTextIndex = 0;
                 if (woi.ObjType == 120) {
-                    d = 0;
+                    typeTextIndex = 0;
                 }
-                woi.TextureName += Blitz3D.Right(1000 + Math.Abs(woi.ObjData[d]).ToString(), 3);
+                woi.TextureName += Blitz3D.Right(1000 + Math.Abs(woi.ObjData[typeTextIndex]).ToString(), 3);
                 woi.TextureName += ((char)(65 + woi.ObjData[1])).ToString();
-                int g = 2;
+                int hatIndex = 2;
                 if (woi.ObjType == 120) {
-                    g = 7;
+                    hatIndex = 7;
                 }
-                if (woi.ObjData[g] > 0) {
-                    woi.TextureName += Blitz3D.Right(1000 + Math.Abs(woi.ObjData[g]).ToString(), 3);
+                if (woi.ObjData[hatIndex] > 0) {
+                    woi.TextureName += Blitz3D.Right(1000 + Math.Abs(woi.ObjData[hatIndex]).ToString(), 3);
                     woi.TextureName += ((char)(64 + woi.ObjData[3])).ToString() + "0";
                 }
-                if (woi.ObjData[4] > 0 && woi.ObjData[g] > 0) {
+                if (woi.ObjData[4] > 0 && woi.ObjData[hatIndex] > 0) {
                     woi.TextureName += " ";
                 }
                 if (woi.ObjData[4] > 0) {
@@ -35,13 +35,13 @@ namespace QuaveRia.Model {
                 MeshControl.CreateStinkerModel(woi, woi.XScale, woi.YScale, woi.ZScale, woi.TextureName);
             } else {
                 woi.Entity = Blitz3D.CopyEntity(GlobalGraphicsDefine.StinkerMesh);
-                int f = 2;
+                int hatIndex = 2;
                 if (woi.ObjType == 120) {
-                    f = 7;
+                    hatIndex = 7;
                 }
-                if (woi.ObjData[f] > 0) {
-                    woi.HatEntity = Content.MyLoadMesh("Data/Models/stinker/accessory" + Blitz3D.Right(1000 + Math.Abs(woi.ObjData[f]).ToString(), 3) + ".3ds");
-                    woi.HatTexture = Content.MyLoadTexture("Data/Models/stinker/accessory" + Blitz3D.Right((1000 + Math.Abs(woi.ObjData[f])).ToString(), 3) + ((char)(64 + woi.ObjData[3])).ToString() + ".jpg", 4);
+                if (woi.ObjData[hatIndex] > 0) {
+                    woi.HatEntity = Content.MyLoadMesh("Data/Models/stinker/accessory" + Blitz3D.Right(1000 + Math.Abs(woi.ObjData[hatIndex]).ToString(), 3) + ".3ds");
+                    woi.HatTexture = Content.MyLoadTexture("Data/Models/stinker/accessory" + Blitz3D.Right((1000 + Math.Abs(woi.ObjData[hatIndex])).ToString(), 3) + ((char)(64 + woi.ObjData[3])).ToString() + ".jpg", 4);
                     Blitz3D.EntityTexture(woi.HatEntity, woi.HatTexture);
                     Blitz3D.ScaleEntity(woi.HatEntity, woi.XScale * woi.ScaleAdjust, woi.ZScale * woi.ScaleAdjust, woi.YScale * woi.ScaleAdjust);
                     Blitz3D.RotateEntity(woi.HatEntity, 0, 0, 0);
@@ -68,20 +68,20 @@ namespace QuaveRia.Model {
                     }
                 }
             }
-            int e = 0;
+            int typeIndex = 0;
             if (woi.ObjType == 120) {
-                e = 8;
+                typeIndex = 8;
             }
-            int h = woi.ObjData[1];
+            int textureVariant = woi.ObjData[1];
             if (woi.ObjType == 120) {
-                h = 0;
+                textureVariant = 0;
             }
-            if (woi.ObjData[e] == 5) {
+            if (woi.ObjData[typeIndex] == 5) {
                 Blitz3D.EntityTexture(Blitz3D.GetChild(woi.Entity, 3), GlobalGraphicsDefine.WaterFallTexture[0]);
-            } else if (woi.ObjData[e] == 6) {
+            } else if (woi.ObjData[typeIndex] == 6) {
                 Blitz3D.EntityTexture(Blitz3D.GetChild(woi.Entity, 3), GlobalGraphicsDefine.WaterFallTexture[1]);
             } else {
-                Blitz3D.EntityTexture(Blitz3D.GetChild(woi.Entity, 3), GlobalGraphicsDefine.StinkerTexture[woi.ObjData[e] - 1, h]);
+                Blitz3D.EntityTexture(Blitz3D.GetChild(woi.Entity, 3), GlobalGraphicsDefine.StinkerTexture[woi.ObjData[typeIndex] - 1, textureVariant]);
             }
             if (GlobalDefines.IsPlayer) {
                 return false;

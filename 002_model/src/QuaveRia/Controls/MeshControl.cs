@@ -1294,7 +1294,7 @@ namespace QuaveRia
             Blitz3D.AddTriangle(surface_handle, 1, 0, 3);
             Blitz3D.AddTriangle(surface_handle, 0, 2, 3);
 
-            Blitz3D.EntityTexture(mesh_handle, GlobalGraphicsDefine.WaterFallTexture[Convert.ToInt32(tex)], 0, 0);
+            Blitz3D.EntityTexture(mesh_handle, GlobalGraphicsDefine.WaterFallTexture[tex], 0, 0);
             Blitz3D.EntityAlpha(mesh_handle, 0.5f);
             Blitz3D.UpdateNormals(mesh_handle);
 
@@ -2376,7 +2376,7 @@ namespace QuaveRia
             ObjectsWOITypeDefine.GameObjects[index].ZScale = sizez;
             Blitz3D.EntityTexture(ObjectsWOITypeDefine.GameObjects[index].Entity, ObjectsWOITypeDefine.GameObjects[index].Texture, 0, 0);
             // Which bone is this attached to?
-            ObjectsWOITypeDefine.GameObjects[index].ObjData[0] = bone != null ? (int)(IntPtr)bone.Pointer : 0;
+            ObjectsWOITypeDefine.GameObjects[index].ObjData[0] = bone != null ? (int)bone.Pointer : 0;
             ObjectsWOITypeDefine.GameObjects[index].ObjType = 100;
         } // End Sub CreateAccessory
 
