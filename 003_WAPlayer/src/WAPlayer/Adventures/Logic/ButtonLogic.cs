@@ -222,8 +222,8 @@ namespace WAPlayer.Adventures.Logic {
 									if (GameObjects[k].Exists && GameObjects[k].ID == 500 + (woi.ObjData[j + 1]) * 5 + woi.ObjData[j + 3]) {
 										if (GameObjects[k].ObjType == 10) {
 											GameObjects[k].ID = 500 + (woi.ObjData[j]) * 5 + woi.ObjData[j + 2];
-											GameObjects[k].ObjData[0] = (int)woi.ObjData[j];
-											GameObjects[k].ObjData[1] = (int)woi.ObjData[j + 2];
+											GameObjects[k].ObjData[0] = woi.ObjData[j];
+											GameObjects[k].ObjData[1] = woi.ObjData[j + 2];
 											RedoGateTexture(GameObjects[k]);
 										} else if (GameObjects[k].ObjType == 30) {
 											GameObjects[k].ID = 500 + (woi.ObjData[j]) * 5 + woi.ObjData[j + 2];

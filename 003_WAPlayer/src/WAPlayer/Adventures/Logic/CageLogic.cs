@@ -76,16 +76,16 @@ namespace WAPlayer.Adventures.Logic
                 }
             }
             // Unmark Floor Tile as Clear Block if Shrubbery Entrace below it
-            bool n = false;
+            bool shrubEntranceBelow = false;
             for (int o = 0; o <= NofObjects - 1; o++)
             {
                 if ((GameObjects[o].ObjType == 350) && (woi.TileX == Floor(GameObjects[o].X))
                     && (woi.TileY == Floor(GameObjects[o].Y)))
                 {
-                    n = true;
+                    shrubEntranceBelow = true;
                 }
             }
-            if (n == false) // Unmark if not shrub entrance below
+            if (shrubEntranceBelow == false) // Unmark if not shrub entrance below
             {
                 if (woi.Active == 0)
                 {

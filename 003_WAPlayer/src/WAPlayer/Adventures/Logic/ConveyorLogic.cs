@@ -99,7 +99,7 @@ namespace WAPlayer.Adventures.Logic
                 }
             }
 
-            int x, y, tempz, ty;
+            int x, y, tx, ty;
             float scale;
             x = ObjectsWOITypeDefine.GameObjects[i].TileX;
             y = ObjectsWOITypeDefine.GameObjects[i].TileY;
@@ -116,32 +116,32 @@ namespace WAPlayer.Adventures.Logic
                 ObjectsWOITypeDefine.GameObjects[i].Frozen -= 1;
                 return;
             }
-            tempz = 0;
+            tx = 0;
             ty = 0;
             switch ((ObjectsWOITypeDefine.GameObjects[i].ObjData[2] + 40) % 4)
             {
                 case 0:
-                    tempz = 0;
+                    tx = 0;
                     ty = -1;
                     break;
                 case 1:
-                    tempz = 1;
+                    tx = 1;
                     ty = 0;
                     break;
                 case 2:
-                    tempz = 0;
+                    tx = 0;
                     ty = 1;
                     break;
                 case 3:
-                    tempz = -1;
+                    tx = -1;
                     ty = 0;
                     break;
             }
             if (ObjectsWOITypeDefine.GameObjects[i].ObjData[4] == 3)
             {
-                ObjectsCore.TurnObjectTowardDirection(i, tempz, ty, 20, 180);
+                ObjectsCore.TurnObjectTowardDirection(i, tx, ty, 20, 180);
             }
-            if (ObjectsWOITypeDefine.GameObjects[i].ObjData[4] == 4)
+            if (ObjectsWOITypeDefine.GameObjects[i].ObjData[4] == (int)ConveyorTypes.CLOUD)
                 ObjectsWOITypeDefine.GameObjects[i].Yaw = (ObjectsWOITypeDefine.GameObjects[i].Yaw + ObjectsWOITypeDefine.GameObjects[i].ObjData[9] / 10.0f) % 360;
             if (ObjectsWOITypeDefine.GameObjects[i].MovementTimer == 0)
                 scale = 1.0f;
@@ -152,7 +152,7 @@ namespace WAPlayer.Adventures.Logic
                     scale = 0;
                 scale = 1.0f - scale;
             }
-            if (ObjectsWOITypeDefine.GameObjects[i].ObjData[4] == 4)
+            if (ObjectsWOITypeDefine.GameObjects[i].ObjData[4] == (int)ConveyorTypes.CLOUD)
             {
                 ObjectsWOITypeDefine.GameObjects[i].XScale = 1.5f * scale * (0.9f + 0.095f * GameMath.Sin((GlobalDefines.LevelTimer * 4) % 360));
                 ObjectsWOITypeDefine.GameObjects[i].YScale = 1.5f * scale * (0.9f + 0.095f * GameMath.Sin((GlobalDefines.LevelTimer * 4) % 360));

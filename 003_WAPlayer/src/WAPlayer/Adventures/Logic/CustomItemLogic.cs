@@ -68,10 +68,7 @@ namespace WAPlayer.Adventures.Logic
 					{
 						if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & 16) > 0)
 						{
-							int[,] objectTileLogic = AdventuresCore.ObjectTileLogic;
-							int tileX = woi.TileX;
-							int tileY = woi.TileY;
-							objectTileLogic[tileX, tileY] -= 16;
+							AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] -= 16;
 						}
 						if (woi.SubType < 10 || woi.SubType >= 20)
 						{

@@ -72,10 +72,7 @@ namespace WAPlayer.Adventures.Logic
 			{
 				if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & 16) == 0)
 				{
-					int[,] objectTileLogic = AdventuresCore.ObjectTileLogic;
-					int tileX = woi.TileX;
-					int tileY = woi.TileY;
-					objectTileLogic[tileX, tileY] += 16;
+					AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] += 16;
 				}
 				if (woi.ObjData[0] == 2 && GameMath.Rand(0, 10) < 3)
 				{
@@ -104,10 +101,7 @@ namespace WAPlayer.Adventures.Logic
 						{
 							if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & 16) > 0)
 							{
-								int[,] objectTileLogic2 = AdventuresCore.ObjectTileLogic;
-								int tileX2 = woi.TileX;
-								int tileY2 = woi.TileY;
-								objectTileLogic2[tileX2, tileY2] -= 16;
+								AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] -= 16;
 							}
 							MenuIcons.AddItemToInventory(-1, 3021, woi.ObjData[1], woi.ObjData[1] + 40, "Shard", "Use");
 							MenuDefine.IconSize[8] = 601;
@@ -137,10 +131,7 @@ namespace WAPlayer.Adventures.Logic
 						woi.ID = -1;
 						if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & 16) > 0)
 						{
-							int[,] objectTileLogic3 = AdventuresCore.ObjectTileLogic;
-							int tileX3 = woi.TileX;
-							int tileY3 = woi.TileY;
-							objectTileLogic3[tileX3, tileY3] -= 16;
+							AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] -= 16;
 						}
 						if (GlobalDefines.WAEpisode != Episodes.Marvin1 || (AdventuresCore.AdventureCurrentNumber < 200 || AdventuresCore.AdventureCurrentNumber > 202))
 						{

@@ -76,11 +76,11 @@ namespace WAPlayer.Adventures.Logic
                 woi.MoveYGoal = ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY2;
                 if (woi.MovementTimer > 0)
                 {
-                    ObjectsCore.TurnObjectTowardDirection(i, (int)(woi.TileX2 - woi.TileX), (int)(woi.TileY2 - woi.TileY), 3, 180);
+                    ObjectsCore.TurnObjectTowardDirection(i, woi.TileX2 - woi.TileX, woi.TileY2 - woi.TileY, 3, 180);
                 }
                 else
                 {
-                    ObjectsCore.TurnObjectTowardDirection(i, (int)(ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileX - woi.TileX), (int)(ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY - woi.TileY), 1, 180);
+                    ObjectsCore.TurnObjectTowardDirection(i, ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileX - woi.TileX, ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].TileY - woi.TileY, 1, 180);
                 }
                 if (woi.MovementTimer > 0 && woi.Data10 == 0)
                 {
@@ -99,7 +99,7 @@ namespace WAPlayer.Adventures.Logic
                         float particleFactor = GameMath.Rnd(0.002f, 0.003f);
                         Particles.AddParticle(30, woi.X + 0.2f * GameMath.Sin(newAngle), 0f, -woi.Y - 0.2f * GameMath.Cos(newAngle), 0, 0.2f, particleFactor * GameMath.Sin(newAngle), 0.005f, -particleFactor * GameMath.Cos(newAngle), 1f, 0, 0, 0, 0, 80, 3, 255, 255, 255);
                     }
-                    Blitz3D.EntityAlpha(woi.Entity, (float)(woi.ObjData[9] / 60f));
+                    Blitz3D.EntityAlpha(woi.Entity, woi.ObjData[9] / 60f);
                     if (woi.ObjData[9] > 0)
                     {
                         woi.ObjData[9]--;
@@ -116,7 +116,7 @@ namespace WAPlayer.Adventures.Logic
                 {
                     woi.ObjData[8] = 1;
                     woi.MovementType = 13;
-                    Blitz3D.EntityAlpha(woi.Entity, (float)(woi.ObjData[9] / 60f));
+                    Blitz3D.EntityAlpha(woi.Entity, woi.ObjData[9] / 60f);
                     if (woi.ObjData[9] < 50)
                     {
                         woi.ObjData[9] = woi.ObjData[9] + 2;

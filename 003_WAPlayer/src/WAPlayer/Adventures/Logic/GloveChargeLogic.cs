@@ -24,7 +24,6 @@ namespace WAPlayer.Adventures.Logic
             red = MagicData.GetSpellColor(woi.ObjData[0], 0);
             green = MagicData.GetSpellColor(woi.ObjData[0],1);
             blue = MagicData.GetSpellColor(woi.ObjData[0], 2);
-            int pE;
 
             if(woi.ObjData[0] == 8)
             {
@@ -84,9 +83,9 @@ namespace WAPlayer.Adventures.Logic
                                 }
                                 else
                                 {
-                                    Particles.AddParticle(p + 16, woi.TileX + 0.5f, 0, -woi.TileY - 0.5f, 0, 0.9f, 0, 0.04f, 0, 0, 0, 0, 0, 0, 75, 4, (int)red, (int)green, (int)blue);
-                                    Particles.AddParticle(p + 16, woi.TileX + 0.5f, 2, -woi.TileY - 0.5f, 0, 0.9f, 0, -0.03f, 0, 0, 0, 0, 0, 0, 75, 4, (int)red, (int)green, (int)blue);
-                                    Particles.AddParticle(p + 16, woi.TileX + 0.5f, 0.3f, -woi.TileY - 0.5f, 0, 0.9f, 0, 0.02f, 0, 0, 0, 0, 0, 0, 75, 4, (int)red, (int)green, (int)blue);
+                                    Particles.AddParticle(p + 16, woi.TileX + 0.5f, 0, -woi.TileY - 0.5f, 0, 0.9f, 0, 0.04f, 0, 0, 0, 0, 0, 0, 75, 4, red, green, blue);
+                                    Particles.AddParticle(p + 16, woi.TileX + 0.5f, 2, -woi.TileY - 0.5f, 0, 0.9f, 0, -0.03f, 0, 0, 0, 0, 0, 0, 75, 4, red, green, blue);
+                                    Particles.AddParticle(p + 16, woi.TileX + 0.5f, 0.3f, -woi.TileY - 0.5f, 0, 0.9f, 0, 0.02f, 0, 0, 0, 0, 0, 0, 75, 4, red, green, blue);
                                 }
 
                                 AdventuresCore.InventoryTexture[v] = 16 + woi.ObjData[0];

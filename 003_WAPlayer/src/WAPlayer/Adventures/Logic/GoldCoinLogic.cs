@@ -62,10 +62,7 @@ namespace WAPlayer.Adventures.Logic
 					{
 						if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & (int)Math.Pow(2.0, 4.0)) > 0)
 						{
-							int[,] objectTileLogic = AdventuresCore.ObjectTileLogic;
-							int tileX = woi.TileX;
-							int tileY = woi.TileY;
-							objectTileLogic[tileX, tileY] -= (int)Math.Pow(2.0, 4.0);
+							AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] -= (int)Math.Pow(2.0, 4.0);
 						}
 						AdventuresCore.PlayerCoins++;
 						AdventuresCore.PlayerCoinsCollected++;
@@ -81,10 +78,7 @@ namespace WAPlayer.Adventures.Logic
 					{
 						if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & (int)Math.Pow(2.0, 4.0)) > 0)
 						{
-							int[,] objectTileLogic2 = AdventuresCore.ObjectTileLogic;
-							int tileX2 = woi.TileX;
-							int tileY2 = woi.TileY;
-							objectTileLogic2[tileX2, tileY2] -= (int)Math.Pow(2.0, 4.0);
+							AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] -= (int)Math.Pow(2.0, 4.0);
 						}
 						woi.ActivationType = 0;
 						woi.ActivationSpeed = 20;

@@ -21,7 +21,7 @@ namespace WAPlayer.Adventures.Logic
 				woi.TileY2 = (int)GameMath.Floor(woi.Y);
 			}
 			woi.Z = 0.8f;
-			if (AdventuresCore.AdventureCurrentStatus == 0)
+			if (AdventuresCore.AdventureCurrentStatus == AdventuresCore.AdventureStates.Hub)
 			{
 				woi.XScale = 0.5f;
 				woi.YScale = 0.5f;
@@ -44,7 +44,7 @@ namespace WAPlayer.Adventures.Logic
 			}
 			if (GameObjects[AdventuresCore.PlayerObject].MovementTimer == 0 && (double)distance == 0.0)
 			{
-				if (AdventuresCore.AdventureCurrentStatus == 0)
+				if (AdventuresCore.AdventureCurrentStatus == AdventuresCore.AdventureStates.Hub)
 				{
 					Sound.PlaySoundFX(1, -1, -1);
 					AdventuresCore.PlayerStars++;

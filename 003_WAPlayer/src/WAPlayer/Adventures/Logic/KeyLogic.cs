@@ -64,10 +64,7 @@ namespace WAPlayer.Adventures.Logic
 					{
 						if ((AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] & 16) > 0)
 						{
-							int[,] objectTileLogic = AdventuresCore.ObjectTileLogic;
-							int tileX = woi.TileX;
-							int tileY = woi.TileY;
-							objectTileLogic[tileX, tileY] -= 16;
+							AdventuresCore.ObjectTileLogic[woi.TileX, woi.TileY] -= 16;
 						}
 						if (woi.ModelName == "!Key")
 						{

@@ -559,7 +559,7 @@ namespace WAPlayer.Adventures.Logic
 
             if (woi.Active > 0 && woi.LastActive == 0)
             {
-                if ((QuaveRia.GlobalDefines.WAEpisode != (Episodes)1 || WAPlayer.Adventures.AdventuresCore.AdventureCurrentNumber != 70))
+                if ((QuaveRia.GlobalDefines.WAEpisode != Episodes.Marvin1 || WAPlayer.Adventures.AdventuresCore.AdventureCurrentNumber != 70))
                 {
                     WAPlayer.Core.Sound.PlaySoundFX(102, woi.TileX, woi.TileY);
                 }

@@ -22,9 +22,9 @@ namespace WAPlayer.Adventures.Logic
                 // Search for NPCs around
                 woi.ObjData[2] = -1;
                 {
-                    var ref01 = QuaveRia.ObjectsWOITypeDefine.NofObjects - 1;
+                    var lastObject = QuaveRia.ObjectsWOITypeDefine.NofObjects - 1;
                     int r;
-                    for (r = 0; r <= ref01; r++)
+                    for (r = 0; r <= lastObject; r++)
                     {
                         if (QuaveRia.ObjectsWOITypeDefine.GameObjects[r].Flying == 0 && QuaveRia.ObjectsWOITypeDefine.GameObjects[r].Dead == 0)
                         {
@@ -42,7 +42,7 @@ namespace WAPlayer.Adventures.Logic
                     }
                 }
             }
-            bool q = false;
+            bool lurkerDestroyed = false;
             if (woi.ObjData[0] == 1) // Opening
             {
                 woi.ObjData[1]++;
@@ -54,9 +54,9 @@ namespace WAPlayer.Adventures.Logic
                     if (woi.ObjData[2] >= 0)
                     {
                         {
-                            var ref02 = QuaveRia.ObjectsWOITypeDefine.NofObjects - 1;
+                            var lastObject = QuaveRia.ObjectsWOITypeDefine.NofObjects - 1;
                             int s;
-                            for (s = 0; s <= ref02; s++)
+                            for (s = 0; s <= lastObject; s++)
                             {
                                 if (QuaveRia.ObjectsWOITypeDefine.GameObjects[s].Flying == 0 && QuaveRia.ObjectsWOITypeDefine.GameObjects[s].Dead == 0)
                                 {
@@ -69,7 +69,7 @@ namespace WAPlayer.Adventures.Logic
                                             if (QuaveRia.ObjectsWOITypeDefine.GameObjects[s].ObjType == 241)
                                             {
                                                 ObjectsCore.DestroyObject(woi, 0);
-                                                q = true;
+                                                lurkerDestroyed = true;
                                                 Level.CameraShakeTimer = 60;
                                             }
                                         }
@@ -78,7 +78,7 @@ namespace WAPlayer.Adventures.Logic
                             }
                         }
                     }
-                    if (!q)
+                    if (!lurkerDestroyed)
                     {
                         {
                             for (int t = -1; t <= 1; t++)

@@ -40,7 +40,7 @@ namespace WAPlayer.Adventures.Logic {
 			if (woi.Active == 1001) {
 				if (GameObjects[PlayerObject].MovementTimer == 0) {
 					if (Floor(woi.Y) == GameObjects[PlayerObject].TileY - 1 && (System.Math.Abs(Floor(woi.X) - GameObjects[PlayerObject].TileX) < 4)) {
-						if (GlobalDefines.WAEpisode == Episodes.Core && CustomGlyphEnabled > 0 && AdventureCurrentStatus > 0 && woi.SubType > 0 && woi.SubType <= 10) {
+						if (GlobalDefines.WAEpisode == Episodes.Core && CustomGlyphEnabled > 0 && AdventureCurrentStatus > AdventureStates.Hub && woi.SubType > 0 && woi.SubType <= 10) {
 							Commands.ActivateCommand(CustomGlyphCMD[woi.SubType - 1, 0], CustomGlyphCMD[woi.SubType - 1, 1], CustomGlyphCMD[woi.SubType - 1, 2], CustomGlyphCMD[woi.SubType - 1, 3], CustomGlyphCMD[woi.SubType - 1, 4]);
 						} else if (GlobalDefines.WAEpisode == Episodes.Core && CustomGlyphEnabledHub > 0 && AdventureCurrentStatus == AdventureStates.Hub && woi.SubType > 0 && woi.SubType <= 10) {
 							Commands.ActivateCommand(CustomGlyphCMDHub[woi.SubType - 1, 0], CustomGlyphCMDHub[woi.SubType - 1, 1], CustomGlyphCMDHub[woi.SubType - 1, 2], CustomGlyphCMDHub[woi.SubType - 1, 3], CustomGlyphCMDHub[woi.SubType - 1, 4]);

@@ -20,13 +20,13 @@ namespace WAPlayer.Adventures.Logic
                 woi.Z = 4.0F;
                 QuaveRia.MeshControl.CreateShadow(i, woi.ScaleAdjust * 5.0F);
             }
-            float j;
-            j = 0.01F;
+            float speed;
+            speed = 0.01F;
             // Mothership can be destroyed forever
             {
-                var ref07 = QuaveRia.ObjectsWOITypeDefine.NofObjects - 1;
+                var lastObject = QuaveRia.ObjectsWOITypeDefine.NofObjects - 1;
                 int k;
-                for (k = 0; k <= ref07; k++)
+                for (k = 0; k <= lastObject; k++)
                 {
                     if (QuaveRia.ObjectsWOITypeDefine.GameObjects[k].Active > 0 && QuaveRia.ObjectsWOITypeDefine.GameObjects[k].ObjType == 53 && System.Math.Abs(woi.X - QuaveRia.ObjectsWOITypeDefine.GameObjects[k].X) <= 2.0F && System.Math.Abs(woi.Y - QuaveRia.ObjectsWOITypeDefine.GameObjects[k].Y) <= 2.0F)
                     {
@@ -54,21 +54,21 @@ namespace WAPlayer.Adventures.Logic
             else
             {
                 // Travelling
-                int q;
-                q = 0;
+                int axesArrived;
+                axesArrived = 0;
                 if (woi.X < woi.ObjData[4 + woi.Status * 2] + 0.45F)
-                    woi.X += j;
+                    woi.X += speed;
                 else if (woi.X > woi.ObjData[4 + woi.Status * 2] + 0.55F)
-                    woi.X -= j;
+                    woi.X -= speed;
                 else
-                    q++;
+                    axesArrived++;
                 if (woi.Y < woi.ObjData[5 + woi.Status * 2] + 0.45F)
-                    woi.Y += j;
+                    woi.Y += speed;
                 else if (woi.Y > woi.ObjData[5 + woi.Status * 2] + 0.55F)
-                    woi.Y -= j;
+                    woi.Y -= speed;
                 else
-                    q++;
-                if (q == 2)
+                    axesArrived++;
+                if (axesArrived == 2)
                 {
                     if (woi.ObjData[1] < 0 && woi.ObjData[0] > 0)
                     {

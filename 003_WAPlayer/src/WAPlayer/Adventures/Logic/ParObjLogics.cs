@@ -85,7 +85,7 @@ namespace WAPlayer.Adventures.Logic
 				}
 				if (woi.Exclamation >= 0 && woi.Exclamation < 100 && playerDistance < 4f)
 				{
-					Particles.AddParticle(woi.Exclamation, (float)woi.TileX + 0.5f, 1.3f, (float)(-(float)woi.TileY) - 0.5f, 0f, 0.5f, 0f, 0.0125f, 0f, 0f, 0.004f, 0f, -0.0001f, 0f, 150, 3, byte.MaxValue, byte.MaxValue, byte.MaxValue);
+					Particles.AddParticle(woi.Exclamation, (float)woi.TileX + 0.5f, 1.3f, -(float)woi.TileY - 0.5f, 0f, 0.5f, 0f, 0.0125f, 0f, 0f, 0.004f, 0f, -0.0001f, 0f, 150, 3, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 					woi.Exclamation += 100;
 				}
 				if (AdventuresCore.GameMode != AdventuresCore.GameStates.DialogInterchange || MenuDefine.DialogObject1 != i)
@@ -122,7 +122,7 @@ namespace WAPlayer.Adventures.Logic
 					{
 						Blitz3D.Animate(Blitz3D.GetChild(woi.Entity, 3), 1, 0.05f, 10, 0f);
 						woi.CurrentAnim = 10;
-						ObjectsCore.TurnObjectTowardDirection(i, -(float)(woi.TileX - woi.MoveXGoal), -(float)(woi.TileY - woi.MoveYGoal), 4, (int)(-(int)(woi.YawAdjust)));
+						ObjectsCore.TurnObjectTowardDirection(i, -(float)(woi.TileX - woi.MoveXGoal), -(float)(woi.TileY - woi.MoveYGoal), 4, -(int)(woi.YawAdjust));
 					}
 					else
 					{
@@ -131,7 +131,7 @@ namespace WAPlayer.Adventures.Logic
 							Blitz3D.Animate(Blitz3D.GetChild(woi.Entity, 3), 1, 0.4f, woi.ObjData[6] + 1, 0f);
 							woi.CurrentAnim = 1;
 						}
-						ObjectsCore.TurnObjectTowardDirection(i, -(float)(woi.TileX - woi.TileX2), -(float)(woi.TileY - woi.TileY2), 4, (int)(-(int)(woi.YawAdjust)));
+						ObjectsCore.TurnObjectTowardDirection(i, -(float)(woi.TileX - woi.TileX2), -(float)(woi.TileY - woi.TileY2), 4, -(int)(woi.YawAdjust));
 					}
 					if (woi.MovementTimer == 0 && woi.TileX == woi.MoveXGoal && woi.TileY == woi.MoveYGoal)
 					{
@@ -150,7 +150,7 @@ namespace WAPlayer.Adventures.Logic
 							Blitz3D.Animate(Blitz3D.GetChild(woi.Entity, 3), 1, 1f, 11, 0f);
 							woi.CurrentAnim = 11;
 						}
-						ObjectsCore.TurnObjectTowardDirection(i, -(float)(woi.TileX - woi.TileX2), -(float)(woi.TileY - woi.TileY2), 10, (int)(-(int)(woi.YawAdjust)));
+						ObjectsCore.TurnObjectTowardDirection(i, -(float)(woi.TileX - woi.TileX2), -(float)(woi.TileY - woi.TileY2), 10, -(int)(woi.YawAdjust));
 						return;
 					}
 					if (woi.Flying / 10 == 2)
@@ -173,7 +173,7 @@ namespace WAPlayer.Adventures.Logic
 							}
 							break;
 						case 1:
-							ObjectsCore.TurnObjectTowardDirection(i, GameObjects[AdventuresCore.PlayerObject].X - woi.X, GameObjects[AdventuresCore.PlayerObject].Y - woi.Y, 6, (int)(-(int)(woi.YawAdjust)));
+							ObjectsCore.TurnObjectTowardDirection(i, GameObjects[AdventuresCore.PlayerObject].X - woi.X, GameObjects[AdventuresCore.PlayerObject].Y - woi.Y, 6, -(int)(woi.YawAdjust));
 							break;
 						case 2:
 							woi.Yaw = (woi.Yaw + 0.5f) % 360f;
@@ -315,8 +315,7 @@ namespace WAPlayer.Adventures.Logic
 								{
 									woi.CurrentAnim = 11;
 									Blitz3D.Animate(Blitz3D.GetChild(woi.Entity, 3), 1, 0.4f, 11, 0f);
-									int dataIndex = 0;
-									if (woi.ObjData[dataIndex] < 10)
+									if (woi.ObjData[0] < 10)
 									{
 										woi.ObjData[7] += 20;
 										return;
@@ -634,11 +633,11 @@ namespace WAPlayer.Adventures.Logic
 				{
 					ObjectsCore.TurnObjectTowardDirection(i, dirX, dirY, 6, 180);
 				}
-				if (woi.ObjData[4] == 4)
+				if (woi.ObjData[4] == (int)ConveyorTypes.CLOUD)
 				{
 					woi.Yaw = (woi.Yaw + woi.ObjData[9] / 10f) % 360f;
 				}
-				if (woi.ObjData[4] == 4)
+				if (woi.ObjData[4] == (int)ConveyorTypes.CLOUD)
 				{
 					woi.XScale = 1.5f * (0.9f + 0.095f * GameMath.Sin((float)(GlobalDefines.LevelTimer * 4 % 360)));
 					woi.YScale = 1.5f * (0.9f + 0.095f * GameMath.Sin((float)(GlobalDefines.LevelTimer * 4 % 360)));

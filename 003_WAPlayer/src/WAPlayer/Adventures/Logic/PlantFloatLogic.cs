@@ -30,10 +30,8 @@ namespace WAPlayer.Adventures.Logic
 
             if (woi.ID == -1) { woi.ID = 500 + (8 + woi.ObjData[0]) * 5 + woi.ObjData[1]; }
 
-            Int32 i_oldX = (Int32)GameMath.Floor(woi.X);
-            Int32 i_oldY = (Int32)GameMath.Floor(woi.Y);
-            woi.TileX = i_oldX;
-            woi.TileY = i_oldY;
+            woi.TileX = (Int32)GameMath.Floor(woi.X);
+            woi.TileY = (Int32)GameMath.Floor(woi.Y);
 
             if (woi.ObjData[0] == 0)
             {

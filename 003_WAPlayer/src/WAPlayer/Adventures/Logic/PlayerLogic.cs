@@ -68,7 +68,7 @@ namespace WAPlayer.Adventures.Logic
                 {
                     if (AdventuresCore.PlayerLavaTimer > i3 * 120 && GameMath.Rand(1, 9) < 4)
                     {
-                        QuaveRia.Particles.AddParticle(i3 / 2, woi.X + (float)GameMath.Rnd(-0.1f, 0.1f), 0.5f, -woi.Y + (float)GameMath.Rnd(-0.1f, 0.1f), 0, 0.2f, (float)GameMath.Rnd(-0.012f, 0.012f), (float)GameMath.Rnd(0, 0.12f), (float)GameMath.Rnd(-0.012f, 0.012f), 5, 0.01f, 0, 0, 0, 35, 3, 255, 255, 255);
+                        QuaveRia.Particles.AddParticle(i3 / 2, woi.X + GameMath.Rnd(-0.1f, 0.1f), 0.5f, -woi.Y + GameMath.Rnd(-0.1f, 0.1f), 0, 0.2f, GameMath.Rnd(-0.012f, 0.012f), GameMath.Rnd(0, 0.12f), GameMath.Rnd(-0.012f, 0.012f), 5, 0.01f, 0, 0, 0, 35, 3, 255, 255, 255);
                     }
                 }
             }
@@ -106,7 +106,7 @@ namespace WAPlayer.Adventures.Logic
                 nq = ((float)BlitzEngine.Blitz3D.MouseY() / (float)Player.GfxHeight - 0.5f);
                 for (int ii = 0; ii <= 7; ii++)
                 {
-                    BlitzEngine.Blitz3D.PositionEntity(MenuDefine.MapPieceEntity[ii], np * 4 - 3 + 2 * (ii % 4), -nq * 4 + 1 - 2 * (int)(ii / 4), 5f);
+                    BlitzEngine.Blitz3D.PositionEntity(MenuDefine.MapPieceEntity[ii], np * 4 - 3 + 2 * (ii % 4), -nq * 4 + 1 - 2 * (ii / 4), 5f);
                 }
 
                 BlitzEngine.Blitz3D.HideEntity(AdventuresCore.LevelCursor);
@@ -122,7 +122,7 @@ namespace WAPlayer.Adventures.Logic
                         Player.MouseGameMode = Player.MouseGameModes.NonResponsive;
                         for (int ii = 0; ii <= 7; ii++)
                         {
-                            BlitzEngine.Blitz3D.PositionEntity(MenuDefine.MapPieceEntity[ii], -3 + 2 * (ii % 4), 1 - 2 * (int)(ii / 4), 10f);
+                            BlitzEngine.Blitz3D.PositionEntity(MenuDefine.MapPieceEntity[ii], -3 + 2 * (ii % 4), 1 - 2 * (ii / 4), 10f);
                             BlitzEngine.Blitz3D.EntityAlpha(MenuDefine.MapPieceEntity[ii], 0);
                         }
                     }
@@ -245,9 +245,9 @@ namespace WAPlayer.Adventures.Logic
                 // Destroyed by Dust Device
                 QuaveRia.ObjectsWOITypeDefine.GameObjects[i].DeadTimer = QuaveRia.ObjectsWOITypeDefine.GameObjects[i].DeadTimer + 1;
                 ObjectsCore.TurnObjectTowardDirection(i, 0, 1, 4, 0);
-                float o = (float)GameMath.Rnd(0.1f, 0.2f);
+                float o = GameMath.Rnd(0.1f, 0.2f);
                 int op = GameMath.Rand(0, 90) * 4;
-                QuaveRia.Particles.AddParticle(0, QuaveRia.ObjectsWOITypeDefine.GameObjects[i].X + (float)GameMath.Rnd(-0.1f, 0.1f), QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Z + 0.5f, -QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Y + (float)GameMath.Rnd(-0.1f, 0f), 0, 0.4f, o * 0.12f * GameMath.Sin(op), 0.03f, o * 0.12f * GameMath.Cos(op), 5, 0.001f, -o * 0.0021f * GameMath.Sin(op), 0, -o * 0.0021f * GameMath.Cos(op), 75, 3, 255, 255, 255);
+                QuaveRia.Particles.AddParticle(0, QuaveRia.ObjectsWOITypeDefine.GameObjects[i].X + GameMath.Rnd(-0.1f, 0.1f), QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Z + 0.5f, -QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Y + GameMath.Rnd(-0.1f, 0f), 0, 0.4f, o * 0.12f * GameMath.Sin(op), 0.03f, o * 0.12f * GameMath.Cos(op), 5, 0.001f, -o * 0.0021f * GameMath.Sin(op), 0, -o * 0.0021f * GameMath.Cos(op), 75, 3, 255, 255, 255);
 
                 if (QuaveRia.ObjectsWOITypeDefine.GameObjects[i].DeadTimer == 200)
                 {
@@ -349,10 +349,10 @@ namespace WAPlayer.Adventures.Logic
                     }
                 }
 
-                QuaveRia.Particles.AddParticle(GameMath.Rand(24, 26), QuaveRia.ObjectsWOITypeDefine.GameObjects[i].X + (float)GameMath.Rnd(-0.4f, 0.4f), 0,
-                    -QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Y + (float)GameMath.Rnd(-0.4f, 0.4f), 0, 0.4f, (float)GameMath.Rnd(-0.012f, 0.012f), (float)GameMath.Rnd(0f, 0.12f), (float)GameMath.Rnd(-0.012f, 0.012f), 5, 0.01f, 0, 0, 0, 35, 3, 255, 255, 255);
+                QuaveRia.Particles.AddParticle(GameMath.Rand(24, 26), QuaveRia.ObjectsWOITypeDefine.GameObjects[i].X + GameMath.Rnd(-0.4f, 0.4f), 0,
+                    -QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Y + GameMath.Rnd(-0.4f, 0.4f), 0, 0.4f, GameMath.Rnd(-0.012f, 0.012f), GameMath.Rnd(0f, 0.12f), GameMath.Rnd(-0.012f, 0.012f), 5, 0.01f, 0, 0, 0, 35, 3, 255, 255, 255);
 
-                QuaveRia.Particles.AddParticle(2, QuaveRia.ObjectsWOITypeDefine.GameObjects[i].X, 0, -QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Y, 0, 0.5f, (float)GameMath.Rnd(-0.012f, 0.012f), (float)GameMath.Rnd(0f, 0.12f), (float)GameMath.Rnd(-0.012f, 0.012f), 5, 0.01f, 0, 0, 0, 35, 3, 255, 255, 255);
+                QuaveRia.Particles.AddParticle(2, QuaveRia.ObjectsWOITypeDefine.GameObjects[i].X, 0, -QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Y, 0, 0.5f, GameMath.Rnd(-0.012f, 0.012f), GameMath.Rnd(0f, 0.12f), GameMath.Rnd(-0.012f, 0.012f), 5, 0.01f, 0, 0, 0, 35, 3, 255, 255, 255);
 
                 if (QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Child >= 0)
                 {

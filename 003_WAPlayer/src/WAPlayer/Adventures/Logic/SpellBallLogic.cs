@@ -55,22 +55,22 @@ namespace WAPlayer.Adventures.Logic
 
             // Apply Magic Effects
             int j;
-            int yes = 0;
+            int enteredNewTile = 0;
             if (GameMath.Floor(woi.X) != woi.TileX)
             {
                 woi.ObjData[4] = woi.TileX;
                 woi.ObjData[5] = woi.TileY;
                 woi.TileX = (int)GameMath.Floor(woi.X);
-                if (woi.SubType == 2 && woi.ObjData[7] == 1) yes = 1;
+                if (woi.SubType == 2 && woi.ObjData[7] == 1) enteredNewTile = 1;
             }
             if (GameMath.Floor(woi.Y) != woi.TileY)
             {
                 woi.ObjData[4] = woi.TileX;
                 woi.ObjData[5] = woi.TileY;
                 woi.TileY = (int)GameMath.Floor(woi.Y);
-                if (woi.SubType == 2 && woi.ObjData[7] == 1) yes = 1;
+                if (woi.SubType == 2 && woi.ObjData[7] == 1) enteredNewTile = 1;
             }
-            if (yes == 1)
+            if (enteredNewTile == 1)
             {
                 for (j = 0; j < ObjectsWOITypeDefine.NofObjects; j++)
                 {
@@ -150,28 +150,28 @@ namespace WAPlayer.Adventures.Logic
                         Sound.PlaySoundFX(97, ObjectsWOITypeDefine.GameObjects[j].TileX, ObjectsWOITypeDefine.GameObjects[j].TileY);
                     }
                 }
-                yes = 0;
+                enteredNewTile = 0;
             }
 
             // Floing Bubble
             if (woi.ObjData[9] == 1)
             {
-                float super = 0.05f;
+                float maxSpeed = 0.05f;
 
-                if (woi.X < ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X && woi.DX < super)
+                if (woi.X < ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X && woi.DX < maxSpeed)
                     woi.DX += 1 / 1000f;
-                if (woi.X > ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X && woi.DX > -super)
+                if (woi.X > ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X && woi.DX > -maxSpeed)
                     woi.DX -= 1 / 1000f;
 
-                if (woi.Y < ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y && woi.DY < super)
+                if (woi.Y < ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y && woi.DY < maxSpeed)
                     woi.DY += 1 / 1000f;
-                if (woi.Y > ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y && woi.DY > -super)
+                if (woi.Y > ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y && woi.DY > -maxSpeed)
                     woi.DY -= 1 / 1000f;
 
-                if (woi.DX > super) woi.DX = super;
-                if (woi.DX < -super) woi.DX = -super;
-                if (woi.DY > super) woi.DY = super;
-                if (woi.DY < -super) woi.DY = -super;
+                if (woi.DX > maxSpeed) woi.DX = maxSpeed;
+                if (woi.DX < -maxSpeed) woi.DX = -maxSpeed;
+                if (woi.DY > maxSpeed) woi.DY = maxSpeed;
+                if (woi.DY < -maxSpeed) woi.DY = -maxSpeed;
             }
 
             // Particles

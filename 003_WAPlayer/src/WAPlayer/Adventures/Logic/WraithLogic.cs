@@ -12,7 +12,7 @@ namespace WAPlayer.Adventures.Logic
     {
         public override void Update(int i, Level level, WOI woi)
         {
-            int num = 0;
+            int particleTexture = 0;
             if (woi.Active == 1001)
             {
                 if (woi.Indigo == 0)
@@ -115,18 +115,18 @@ namespace WAPlayer.Adventures.Logic
                             switch (woi.ObjData[2])
                             {
                                 case 0:
-                                    num = 25;
+                                    particleTexture = 25;
                                     break;
                                 case 1:
-                                    num = 28;
+                                    particleTexture = 28;
                                     break;
                                 case 2:
-                                    num = 27;
+                                    particleTexture = 27;
                                     break;
                             }
                             for (int k = 1; k <= 30; k++)
                             {
-                                Particles.AddParticle(num, woi.X + GameMath.Sin(k * 12), 1.1f, -woi.Y + GameMath.Cos(k * 12), GameMath.Rand(0, 360), 0.3f, -0.05f * GameMath.Sin(k * 12), 0f, -0.05f * GameMath.Cos(k * 12), GameMath.Rnd(0f, 2f), 0f, 0f, 0f, 0f, 30);
+                                Particles.AddParticle(particleTexture, woi.X + GameMath.Sin(k * 12), 1.1f, -woi.Y + GameMath.Cos(k * 12), GameMath.Rand(0, 360), 0.3f, -0.05f * GameMath.Sin(k * 12), 0f, -0.05f * GameMath.Cos(k * 12), GameMath.Rnd(0f, 2f), 0f, 0f, 0f, 0f, 30);
                             }
                             if (woi.ObjData[2] == 2)
                             {

@@ -157,21 +157,21 @@ namespace WAPlayer.Adventures.Logic
                     }
                     if (woi.ObjData[6] > 0 && woi.Indigo == 0)
                     {
-                        float q;
-                        float r;
-                        float s;
-                        q = QuaveRia.ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X - woi.X;
-                        r = QuaveRia.ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y - woi.Y;
-                        s = QuaveRia.GameMath.CalculateDistance(q, r, 0.0F, 0.0F);
-                        q = q / s;
-                        r = r / s;
+                        float deltaX;
+                        float deltaY;
+                        float dist;
+                        deltaX = QuaveRia.ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].X - woi.X;
+                        deltaY = QuaveRia.ObjectsWOITypeDefine.GameObjects[AdventuresCore.PlayerObject].Y - woi.Y;
+                        dist = QuaveRia.GameMath.CalculateDistance(deltaX, deltaY, 0.0F, 0.0F);
+                        deltaX = deltaX / dist;
+                        deltaY = deltaY / dist;
                         woi.Timer--;
                         if (woi.Timer < 0)
                         {
                             if (woi.Timer == -10)
                             {
-                                woi.ObjData[4] = (int)(q * 10000.0F);
-                                woi.ObjData[5] = (int)(r * 10000.0F);
+                                woi.ObjData[4] = (int)(deltaX * 10000.0F);
+                                woi.ObjData[5] = (int)(deltaY * 10000.0F);
                             }
                             if (woi.Timer == -40)
                             {
@@ -179,17 +179,17 @@ namespace WAPlayer.Adventures.Logic
                             }
                             if (woi.Timer == -30)
                             {
-                                q = (float)woi.ObjData[4] / 10000.0F;
-                                r = (float)woi.ObjData[5] / 10000.0F;
-                                if ((woi.TileX + q) >= 0.0F && (woi.TileY + r) >= 0.0F)
+                                deltaX = (float)woi.ObjData[4] / 10000.0F;
+                                deltaY = (float)woi.ObjData[5] / 10000.0F;
+                                if ((woi.TileX + deltaX) >= 0.0F && (woi.TileY + deltaY) >= 0.0F)
                                 {
-                                    int t;
-                                    int u;
-                                    t = (int)System.Math.Round((woi.TileX + q));
-                                    u = (int)System.Math.Round((woi.TileY + r));
-                                    if (AdventuresCore.LevelTileLogic[t, u] != 1)
+                                    int tileDestX;
+                                    int tileDestY;
+                                    tileDestX = (int)System.Math.Round((woi.TileX + deltaX));
+                                    tileDestY = (int)System.Math.Round((woi.TileY + deltaY));
+                                    if (AdventuresCore.LevelTileLogic[tileDestX, tileDestY] != 1)
                                     {
-                                        Objects_WA1.CreateSpellBall(woi.TileX + 0.5F + 0.6F * q, woi.TileY + 0.5F + 0.6F * r, 1.1F, 0.1F * q, 0.1F * r, 1, -1, -1, 0, 300, false, false);
+                                        Objects_WA1.CreateSpellBall(woi.TileX + 0.5F + 0.6F * deltaX, woi.TileY + 0.5F + 0.6F * deltaY, 1.1F, 0.1F * deltaX, 0.1F * deltaY, 1, -1, -1, 0, 300, false, false);
                                     }
                                 }
                                 WAPlayer.Core.Sound.PlaySoundFX(103, woi.TileX, woi.TileY);

@@ -71,12 +71,12 @@ namespace WAPlayer.Adventures.Logic.Decorative
         public override void Update(int i, Level level, WOI woi)
         {
             Entity entity = new Entity((IntPtr)woi.ObjData[0]);
-            woi.X = (float)Blitz3D.EntityX(entity, true);
-            woi.Y = (float)(-(float)Blitz3D.EntityZ(entity, true));
-            woi.Z = (float)Blitz3D.EntityY(entity, true);
-            woi.Pitch = (float)Blitz3D.EntityPitch(entity, true);
-            woi.Yaw = (float)Blitz3D.EntityYaw(entity, true);
-            woi.Roll = (float)Blitz3D.EntityRoll(entity, true);
+            woi.X = Blitz3D.EntityX(entity, true);
+            woi.Y = -Blitz3D.EntityZ(entity, true);
+            woi.Z = Blitz3D.EntityY(entity, true);
+            woi.Pitch = Blitz3D.EntityPitch(entity, true);
+            woi.Yaw = Blitz3D.EntityYaw(entity, true);
+            woi.Roll = Blitz3D.EntityRoll(entity, true);
             if (woi.Parent < 0)
             {
                 return;
