@@ -26,8 +26,8 @@ namespace WAPlayer
             if (System.IO.File.Exists(GlobalDefines.CompleteCustomHubsDirectory + "/" + GlobalDefines.CompleteCustomHubName + "/hardcodeddata.dat")) {
 
                 using (var ins = new BinaryReader(File.OpenRead(GlobalDefines.CompleteCustomHubsDirectory + "/" + GlobalDefines.CompleteCustomHubName + "/hardcodeddata.dat"))) {
-                    var tempreadver = ins.ReadInt32();
-                    if (tempreadver == 0 || tempreadver == 1) {
+                    var fileVersion = ins.ReadInt32();
+                    if (fileVersion == 0 || fileVersion == 1) {
                         CompleteCustomHubMenuTrack = ins.ReadInt32();
                         CompleteCustomHubMenuTrackStart = ins.ReadInt32();
                         CompleteCustomHubIntroScreen = ins.ReadInt32();
@@ -39,7 +39,7 @@ namespace WAPlayer
                         IOExtension.ReadBlitzString(ins);
                         IOExtension.ReadBlitzString(ins);
                         IOExtension.ReadBlitzString(ins);
-                        if (tempreadver == 1) {
+                        if (fileVersion == 1) {
                             ins.ReadInt32();
                             ins.ReadInt32();
                         }
@@ -115,23 +115,22 @@ namespace WAPlayer
             if (CompleteHubCreditsSize > 0) {
                 int ExtraCreditSpaces = 12;
                 int i;
-                var tempsavearr = new string[13];
-                var tempsavearr2 = new int[13];
+                var savedCreditText = new string[13];
+                var savedCreditColour = new int[13];
 
                 for (i = 0; i <= ExtraCreditSpaces; i++) {
-                    tempsavearr[i] = MenuDefine.CreditText[53 + i];
-                    tempsavearr2[i] = MenuDefine.CreditColour[53 + i];
+                    savedCreditText[i] = MenuDefine.CreditText[53 + i];
+                    savedCreditColour[i] = MenuDefine.CreditColour[53 + i];
                 }
 
                 int inserted = 0;
 
-                int wtf = CompleteHubCreditsSize + ExtraCreditSpaces;
-                for (i = 0; i <= wtf; i++) {
+                for (i = 0; i <= CompleteHubCreditsSize + ExtraCreditSpaces; i++) {
                     if (CompleteHubCreditsPos == i) {
                         inserted = 1;
                         for (int k = 0; k < ExtraCreditSpaces; k++) {
-                            MenuDefine.CreditText[i + k + 10] = tempsavearr[k];
-                            MenuDefine.CreditColour[i + k + 10] = tempsavearr2[k];
+                            MenuDefine.CreditText[i + k + 10] = savedCreditText[k];
+                            MenuDefine.CreditColour[i + k + 10] = savedCreditColour[k];
                         }
                     }
 

@@ -466,10 +466,10 @@ namespace WAPlayer.Adventures
             LoadPlayer(GlobalDefines.GlobalDirName + "/Player Profiles/" + txt + "/Current/playerfile.wpf");
         }
 
-        public static void StartHubLevel(int Level, int x, int y, bool UseXY = false)
+        public static void StartHubLevel(int level, int x, int y, bool UseXY = false)
         {
             GameMode = GameStates.InGame;
-            AdventureCurrentLevel = Level;
+            AdventureCurrentLevel = level;
             AdventureGoal = 0;
             AdventureCurrentStatus = AdventureStates.Hub;
             AdventureCurrentNumber = 0;
@@ -543,9 +543,7 @@ namespace WAPlayer.Adventures
 
             if (CurrentCharm == 0 || CurrentLightPower == 0)
             {
-                var flag = WAPlayer.Menu.Menu.TooDark();
-                var flag2 = flag;
-                if (flag2)
+                if (WAPlayer.Menu.Menu.TooDark())
                 {
                     if (GameMath.Rand(0, 100) < 10)
                     {
@@ -1017,18 +1015,18 @@ namespace WAPlayer.Adventures
 
             if (GlobalDefines.WAEpisode == Episodes.Custom)
             {
-                string dirPath = WAPlayer.Menu.MenuDefine.InCustomHubIconName;
+                string iconName = WAPlayer.Menu.MenuDefine.InCustomHubIconName;
                 Blitz3D.FreeTexture(GlobalDefines.IconTextureCustom);
                 GlobalDefines.IconTextureCustom = null;
-                string text = GlobalDefines.GlobalDirName;
+                string baseDir = GlobalDefines.GlobalDirName;
                 if (GlobalDefines.CompleteCustomHub)
                 {
-                    text = "UserData";
+                    baseDir = "UserData";
                 }
 
-                if (File.Exists(text + "/Custom/Icons/icons " + dirPath + ".bmp"))
+                if (File.Exists(baseDir + "/Custom/Icons/icons " + iconName + ".bmp"))
                 {
-                    GlobalDefines.IconTextureCustom = Blitz3D.LoadTexture(text + "/Custom/Icons/icons " + dirPath + ".bmp", 4);
+                    GlobalDefines.IconTextureCustom = Blitz3D.LoadTexture(baseDir + "/Custom/Icons/icons " + iconName + ".bmp", 4);
                 }
                 else
                 {
@@ -1045,9 +1043,9 @@ namespace WAPlayer.Adventures
                     for (var txt2Num = 0; txt2Num <= 8; txt2Num++)
                     {
                         Blitz3D.FreeTexture(WAPlayer.Menu.MenuDefine.MapPieceTexture[txt2Num]);
-                        if (File.Exists(text + "/Custom/Maps/" + Player.CustomMapName + "/mappiece" + txt2Num + ".bmp"))
+                        if (File.Exists(baseDir + "/Custom/Maps/" + Player.CustomMapName + "/mappiece" + txt2Num + ".bmp"))
                         {
-                            WAPlayer.Menu.MenuDefine.MapPieceTexture[txt2Num] = Blitz3D.LoadTexture(text + "/Custom/Maps/" + Player.CustomMapName + "/mappiece" + txt2Num + ".bmp", 48);
+                            WAPlayer.Menu.MenuDefine.MapPieceTexture[txt2Num] = Blitz3D.LoadTexture(baseDir + "/Custom/Maps/" + Player.CustomMapName + "/mappiece" + txt2Num + ".bmp", 48);
                         }
                         else
                         {
@@ -1108,14 +1106,14 @@ namespace WAPlayer.Adventures
                     binaryWriter.WriteBlitzString(InventoryHelpText[txt2Num]);
                 }
 
-                var txt4 = PlayerCoins;
+                var count = PlayerCoins;
                 if (GlobalDefines.WAEpisode == Episodes.Thru_Space || GlobalDefines.WAEpisode == Episodes.Custom)
                 {
-                    binaryWriter.Write((5 * (txt4 + 3) * (txt4 + 3)) + 11);
+                    binaryWriter.Write((5 * (count + 3) * (count + 3)) + 11);
                 }
                 else
                 {
-                    binaryWriter.Write(txt4);
+                    binaryWriter.Write(count);
                 }
 
                 binaryWriter.Write(PlayerCoinsCollected);
@@ -1124,14 +1122,14 @@ namespace WAPlayer.Adventures
                     binaryWriter.Write(PlayerGems);
                 }
 
-                txt4 = PlayerStars;
+                count = PlayerStars;
                 if (GlobalDefines.WAEpisode == Episodes.Thru_Space || GlobalDefines.WAEpisode == Episodes.Custom)
                 {
-                    binaryWriter.Write((5 * (txt4 + 3) * (txt4 + 3)) + 11);
+                    binaryWriter.Write((5 * (count + 3) * (count + 3)) + 11);
                 }
                 else
                 {
-                    binaryWriter.Write(txt4);
+                    binaryWriter.Write(count);
                 }
 
                 binaryWriter.Write(PlayerScore);
@@ -1172,7 +1170,7 @@ namespace WAPlayer.Adventures
                     binaryWriter.Write(AdventureCurrentNumber);
                     binaryWriter.WriteBlitzString(AdventureCurrentName);
                 }
-                else if ((int)AdventureCurrentStatus == 0)
+                else if (AdventureCurrentStatus == AdventureStates.Hub)
                 {
                     binaryWriter.Write((int)AdventureCurrentStatus);
                 }
@@ -1366,7 +1364,7 @@ namespace WAPlayer.Adventures
 
         public static void SaveGame(int savedGame, string dateTime, string levelName)
         {
-            if ((int)AdventureCurrentStatus == 0)
+            if (AdventureCurrentStatus == AdventureStates.Hub)
             {
                 GetHubLevelName();
                 levelName = WAPlayer.Menu.MenuDefine.AdventureTitle4Saving;
@@ -1583,7 +1581,7 @@ namespace WAPlayer.Adventures
             Blitz3D.RenderWorld(1f);
             Blitz3D.Flip(true);
             GameMode = GameStates.InGame;
-            if ((int)AdventureCurrentStatus == 0)
+            if (AdventureCurrentStatus == AdventureStates.Hub)
             {
                 GetHubLevelName();
             }
@@ -1678,7 +1676,7 @@ namespace WAPlayer.Adventures
             }
 
             AnalyzeAdventure();
-            string text;
+            string iconName;
             using (var binaryReader = new BinaryReader(File.OpenRead(GlobalDefines.GlobalDirName + "/Player Profiles/" + PlayerName + "/Current/Adventure/master.dat")))
             {
                 WAPlayer.Menu.MenuDefine.AdventureTitle4Saving = binaryReader.ReadBlitzString();
@@ -1689,10 +1687,10 @@ namespace WAPlayer.Adventures
                 }
 
                 _ = binaryReader.ReadBlitzString();
-                text = binaryReader.ReadBlitzString();
+                iconName = binaryReader.ReadBlitzString();
                 if (GlobalDefines.WAEpisode == Episodes.Custom && !(WAPlayer.Menu.MenuDefine.InCustomHub || GlobalDefines.CompleteCustomHub))
                 {
-                    WAPlayer.Menu.MenuDefine.InCustomHubIconName = text;
+                    WAPlayer.Menu.MenuDefine.InCustomHubIconName = iconName;
                 }
 
                 if (GlobalDefines.WAEpisode == Episodes.Custom && !(WAPlayer.Menu.MenuDefine.InCustomHub || GlobalDefines.CompleteCustomHub))
@@ -1854,22 +1852,22 @@ namespace WAPlayer.Adventures
             }
 
             AdventureCurrentLevel = 1;
-            var text2 = GlobalDefines.GlobalDirName;
+            var baseDir = GlobalDefines.GlobalDirName;
             if (GlobalDefines.CompleteCustomHub)
             {
-                text2 = "UserData";
+                baseDir = "UserData";
             }
 
             Blitz3D.FreeTexture(GlobalDefines.IconTextureCustom);
             GlobalDefines.IconTextureCustom = null;
             if (WAPlayer.Menu.MenuDefine.InCustomHub || GlobalDefines.CompleteCustomHub)
             {
-                text = WAPlayer.Menu.MenuDefine.InCustomHubIconName;
+                iconName = WAPlayer.Menu.MenuDefine.InCustomHubIconName;
             }
 
-            if (File.Exists(text2 + "/Custom/Icons/icons " + text + ".bmp"))
+            if (File.Exists(baseDir + "/Custom/Icons/icons " + iconName + ".bmp"))
             {
-                GlobalDefines.IconTextureCustom = Blitz3D.LoadTexture(text2 + "/Custom/Icons/icons " + text + ".bmp", 4);
+                GlobalDefines.IconTextureCustom = Blitz3D.LoadTexture(baseDir + "/Custom/Icons/icons " + iconName + ".bmp", 4);
             }
             else
             {
@@ -2298,22 +2296,22 @@ namespace WAPlayer.Adventures
                 {
                     using (var binaryReader = new BinaryReader(File.OpenRead(GlobalDefines.GlobalDirName + "/Player Profiles/" + PlayerName + "/Current/Adventure/" + txt2Num + ".wlv")))
                     {
-                        int txt3;
+                        int width;
                         do
                         {
-                            txt3 = binaryReader.ReadInt32();
+                            width = binaryReader.ReadInt32();
                         }
-                        while (txt3 == -999);
-                        var txt4 = binaryReader.ReadInt32();
-                        if (txt3 >= 1000) txt3 -= 1000;
-                        if (txt3 > 121)
+                        while (width == -999);
+                        var height = binaryReader.ReadInt32();
+                        if (width >= 1000) width -= 1000;
+                        if (width > 121)
                         {
-                            txt3 -= 121;
+                            width -= 121;
                         }
 
-                        for (var txt2Num2 = 0; txt2Num2 < txt4; txt2Num2++)
+                        for (var txt2Num2 = 0; txt2Num2 < height; txt2Num2++)
                         {
-                            for (var txt5 = 0; txt5 < txt3; txt5++)
+                            for (var txt5 = 0; txt5 < width; txt5++)
                             {
                                 _ = binaryReader.ReadInt32();
                                 _ = binaryReader.ReadInt32();
@@ -2328,9 +2326,9 @@ namespace WAPlayer.Adventures
                             }
                         }
 
-                        for (var txt2Num2 = 0; txt2Num2 < txt4; txt2Num2++)
+                        for (var txt2Num2 = 0; txt2Num2 < height; txt2Num2++)
                         {
-                            for (var txt5 = 0; txt5 < txt3; txt5++)
+                            for (var txt5 = 0; txt5 < width; txt5++)
                             {
                                 _ = binaryReader.ReadInt32();
                                 _ = binaryReader.ReadInt32();
@@ -2344,8 +2342,8 @@ namespace WAPlayer.Adventures
                         _ = binaryReader.ReadInt32();
                         _ = binaryReader.ReadBlitzString();
                         _ = binaryReader.ReadBlitzString();
-                        var num = binaryReader.ReadInt32();
-                        for (var txt6 = 0; txt6 < num; txt6++)
+                        var nofObjects = binaryReader.ReadInt32();
+                        for (var objIndex = 0; objIndex < nofObjects; objIndex++)
                         {
                             for (var txt2Num2 = 1; txt2Num2 <= 2; txt2Num2++)
                             {
@@ -2369,20 +2367,20 @@ namespace WAPlayer.Adventures
                             _ = binaryReader.ReadInt32();
                             _ = binaryReader.ReadInt32();
                             _ = binaryReader.ReadInt32();
-                            var num2 = binaryReader.ReadInt32();
+                            var objType = binaryReader.ReadInt32();
                             _ = binaryReader.ReadInt32();
                             for (var txt2Num2 = 1; txt2Num2 <= 16; txt2Num2++)
                             {
                                 _ = binaryReader.ReadInt32();
                             }
 
-                            var num3 = binaryReader.ReadInt32();
+                            var objData0 = binaryReader.ReadInt32();
                             for (var txt2Num2 = 1; txt2Num2 <= 7; txt2Num2++)
                             {
                                 _ = binaryReader.ReadInt32();
                             }
 
-                            var num4 = binaryReader.ReadInt32();
+                            var objData8 = binaryReader.ReadInt32();
                             _ = binaryReader.ReadInt32();
                             for (var txt2Num2 = 1; txt2Num2 <= 4; txt2Num2++)
                             {
@@ -2413,7 +2411,7 @@ namespace WAPlayer.Adventures
                                 }
                             }
 
-                            switch (num2)
+                            switch (objType)
                             {
                                 case 120:
                                     NofWeeStinkersInAdventure++;
@@ -2428,7 +2426,7 @@ namespace WAPlayer.Adventures
                                     break;
 
                                 case 173:
-                                    if (num3 < 2)
+                                    if (objData0 < 2)
                                     {
                                         NofGemsInAdventure++;
                                         AdventureCompletedGemsTotal[AdventureCurrentNumber]++;
@@ -2453,10 +2451,10 @@ namespace WAPlayer.Adventures
                                     break;
 
                                 default:
-                                    if (num2 == 423 || (num2 >= 430 && num2 <= 433))
+                                    if (objType == 423 || (objType >= 430 && objType <= 433))
                                     {
                                         NofZBotsInAdventure++;
-                                        if (num2 == 433 && num4 == 0)
+                                        if (objType == 433 && objData8 == 0)
                                         {
                                             NofZBotNPCsInAdventure++;
                                         }
@@ -2483,7 +2481,7 @@ namespace WAPlayer.Adventures
                 return;
             }
 
-            bool flag = false;
+            bool recordScore = false;
             CurrentAdventureTime = AdventureTimer / 60;
             if (CurrentAdventureTime == 0)
             {
@@ -2503,7 +2501,7 @@ namespace WAPlayer.Adventures
                 AdventureCompletedCoins[AdventureCurrentNumber] = CurrentAdventureCoins;
                 PlayerScore += CurrentAdventureScore;
                 AdventureCompletedScore[AdventureCurrentNumber] = CurrentAdventureScore;
-                flag = true;
+                recordScore = true;
                 ReplayAdventureScoreBetter = 0;
             }
             else
@@ -2512,19 +2510,19 @@ namespace WAPlayer.Adventures
                 {
                     if (CurrentAdventureGems > AdventureCompletedGems[0] && CurrentAdventureCoins >= AdventureCompletedCoins[0])
                     {
-                        flag = true;
+                        recordScore = true;
                         ReplayAdventureScoreBetter = 2;
                     }
 
                     if (CurrentAdventureCoins > AdventureCompletedCoins[0] && CurrentAdventureGems >= AdventureCompletedGems[0])
                     {
-                        flag = true;
+                        recordScore = true;
                         ReplayAdventureScoreBetter = 2;
                     }
 
                     if (CurrentAdventureScore > AdventureCompletedScore[0] && CurrentAdventureGems >= AdventureCompletedGems[0] && CurrentAdventureCoins >= AdventureCompletedCoins[0])
                     {
-                        flag = true;
+                        recordScore = true;
                         ReplayAdventureScoreBetter = 2;
                     }
                 }
@@ -2559,7 +2557,7 @@ namespace WAPlayer.Adventures
                 }
             }
 
-            if (flag && AdventureCurrentStatus == AdventureStates.CustomAdventure && !Player.TestMode)
+            if (recordScore && AdventureCurrentStatus == AdventureStates.CustomAdventure && !Player.TestMode)
             {
                 AdventureCompleted[AdventureCurrentNumber] = true;
                 AdventureCompletedTime[AdventureCurrentNumber] = CurrentAdventureTime;
@@ -2952,16 +2950,16 @@ namespace WAPlayer.Adventures
                 return;
             }
 
-            var flag = false;
+            var zBotPresent = false;
             for (var txt2Num = 0; txt2Num < ObjectsWOITypeDefine.NofObjects; txt2Num++)
             {
                 if ((ObjectsWOITypeDefine.GameObjects[txt2Num].ObjType == 433 && ObjectsWOITypeDefine.GameObjects[txt2Num].Active > 0) || ObjectsWOITypeDefine.GameObjects[txt2Num].ObjType == 431)
                 {
-                    flag = true;
+                    zBotPresent = true;
                 }
             }
 
-            if (flag)
+            if (zBotPresent)
             {
                 if (GameMath.Rand(0, 100) < 80)
                 {
@@ -3072,7 +3070,7 @@ namespace WAPlayer.Adventures
             if (GlobalDefines.LevelTimer == 1000002500)
             {
                 EndLevel();
-                if ((int)AdventureCurrentStatus == 0)
+                if (AdventureCurrentStatus == AdventureStates.Hub)
                 {
                     EndAdventure();
                     WAPlayer.Menu.MenuManager.SetContent(new WAPlayer.Menu.Gui.GuiMainMenu());
@@ -3222,15 +3220,15 @@ namespace WAPlayer.Adventures
             return y;
         }
 
-        public static int Value(string tex)
+        public static int Value(string text)
         {
             var num = 0;
-            for (var txt3 = 1; txt3 <= tex.Length; txt3++)
+            for (var pos = 1; pos <= text.Length; pos++)
             {
-                var num2 = Blitz3D.Mid(tex, txt3, 1)[0] - 48;
-                if (num2 >= 0 && num2 < 10)
+                var digit = Blitz3D.Mid(text, pos, 1)[0] - 48;
+                if (digit >= 0 && digit < 10)
                 {
-                    num = (num + num2) * 10;
+                    num = (num + digit) * 10;
                 }
             }
 
@@ -3245,17 +3243,16 @@ namespace WAPlayer.Adventures
                 txt = Blitz3D.Right(WAPlayer.Menu.MenuDefine.InCustomHubName, WAPlayer.Menu.MenuDefine.InCustomHubName.Length - GlobalDefines.GlobalDirName.Length - 13);
                 txt = Blitz3D.Left(txt, txt.Length - 1);
                 var length = txt.Length;
-                var txt3 = 1;
-                while (txt3 <= length)
+                var pos = 1;
+                while (pos <= length)
                 {
-                    if (Blitz3D.Mid(txt, txt3, 1) == "#" && txt3 > 1)
+                    if (Blitz3D.Mid(txt, pos, 1) == "#" && pos > 1)
                     {
-                        var num = txt3 - 1;
-                        txt = Blitz3D.Left(txt, num);
-                        txt3 = 99999;
+                        txt = Blitz3D.Left(txt, pos - 1);
+                        pos = 99999;
                     }
 
-                    txt3++;
+                    pos++;
                 }
 
                 WAPlayer.Menu.MenuDefine.AdventureTitle4Saving = txt;

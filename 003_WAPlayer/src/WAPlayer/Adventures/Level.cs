@@ -1424,9 +1424,8 @@ namespace WAPlayer.Adventures
 				for (int x=1; x<=ChunkWidth-2; x++){
 					if (ChunkTileEdgeRandom[x, y] == 1){
 						if ((ChunkTileExtrusion[x ,y] > ChunkTileExtrusion[x, y-1])){
-							int zero = 0;
 							for (int y2=0; y2<=LevelDetail; y2++){
-								int newVertex6 = GetVertex(x, y, y2, zero);
+								int newVertex6 = GetVertex(x, y, y2, 0);
 
 								float axisYNeg45;
 								if (y2 == 0){
@@ -1450,9 +1449,9 @@ namespace WAPlayer.Adventures
 						}
 
 						if ((ChunkTileExtrusion[x ,y] > ChunkTileExtrusion[x+1, y])){
-							int zero2 = LevelDetail;
+							int lastIndex = LevelDetail;
 							for (int x2=0; x2<=LevelDetail; x2++){
-								int newVertex7 = GetVertex(x, y, zero2, x2);
+								int newVertex7 = GetVertex(x, y, lastIndex, x2);
 
 								float axisYNeg45;
 								if (x2 == 0){
@@ -1502,9 +1501,8 @@ namespace WAPlayer.Adventures
 						}
 
 						if ((ChunkTileExtrusion[x ,y] > ChunkTileExtrusion[x-1, y])){
-							int zero3 = 0;
 							for (int x2=0; x2<=LevelDetail; x2++){
-								int newVertex9 = GetVertex(x, y, zero3, x2);
+								int newVertex9 = GetVertex(x, y, 0, x2);
 
 								float axisYNeg45;
 								if (x2 == 0){
@@ -1788,8 +1786,8 @@ namespace WAPlayer.Adventures
         {
 			float random1 = 0;
 			float random2 = 0;
-			ChunkTileU = (float)((texture % size) / (float)size + (float)i2 / (float)LevelDetail / size);
-			ChunkTileV = (float)((texture / size) / (float)size + (float)j2 / (float)LevelDetail / size);
+			ChunkTileU = (texture % size) / (float)size + (float)i2 / (float)LevelDetail / size;
+			ChunkTileV = (texture / size) / (float)size + (float)j2 / (float)LevelDetail / size;
 
 			if (j2 == 0 || j2 == LevelDetail || i2 == 0 || i2 == LevelDetail)
 			{
@@ -1823,48 +1821,48 @@ namespace WAPlayer.Adventures
 			switch (rotation)
 			{
 				case 0:
-					ChunkTileU = (float)((texture % size) / (float)size + (float)i2 / (float)LevelDetail / size + random1);
-					ChunkTileV = (float)((texture / size) / (float)size + (float)j2 / (float)LevelDetail / size + random2);
+					ChunkTileU = (texture % size) / (float)size + (float)i2 / (float)LevelDetail / size + random1;
+					ChunkTileV = (texture / size) / (float)size + (float)j2 / (float)LevelDetail / size + random2;
 
 					break;
 				case 1:
-					ChunkTileU = (float)((texture % size) / (float)size + (float)(j2) / (float)LevelDetail / size + random2);
-					ChunkTileV = (float)((texture / size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1);
+					ChunkTileU = (texture % size) / (float)size + (float)(j2) / (float)LevelDetail / size + random2;
+					ChunkTileV = (texture / size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1;
 
 					break;
 				case 2:
-					ChunkTileU = (float)((texture % size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1);
-					ChunkTileV = (float)((texture / size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2);
+					ChunkTileU = (texture % size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1;
+					ChunkTileV = (texture / size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2;
 
 					break;
 				case 3:
-					ChunkTileU = (float)((texture % size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2);
-					ChunkTileV = (float)((texture / size) / (float)size + (float)(i2) / (float)LevelDetail / size + random1);
+					ChunkTileU = (texture % size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2;
+					ChunkTileV = (texture / size) / (float)size + (float)(i2) / (float)LevelDetail / size + random1;
 
 					break;
 				case 4:
-					ChunkTileU = (float)((texture % size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1);
-					ChunkTileV = (float)((texture / size) / (float)size + (float)(j2) / (float)LevelDetail / size + random2);
+					ChunkTileU = (texture % size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1;
+					ChunkTileV = (texture / size) / (float)size + (float)(j2) / (float)LevelDetail / size + random2;
 
 					break;
 				case 7:
-					ChunkTileU = (float)((texture % size) / (float)size + (float)(j2) / (float)LevelDetail / size + random2);
-					ChunkTileV = (float)((texture / size) / (float)size + (float)(i2) / (float)LevelDetail / size + random1);
+					ChunkTileU = (texture % size) / (float)size + (float)(j2) / (float)LevelDetail / size + random2;
+					ChunkTileV = (texture / size) / (float)size + (float)(i2) / (float)LevelDetail / size + random1;
 
 					break;
 				case 6:
-					ChunkTileU = (float)((texture % size) / (float)size + (float)(i2) / (float)LevelDetail / size + random1);
-					ChunkTileV = (float)((texture / size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2);
+					ChunkTileU = (texture % size) / (float)size + (float)(i2) / (float)LevelDetail / size + random1;
+					ChunkTileV = (texture / size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2;
 
 					break;
 				case 5:
-					ChunkTileU = (float)((texture % size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2);
-					ChunkTileV = (float)((texture / size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1);
+					ChunkTileU = (texture % size + 1) / (float)size - (float)(j2) / (float)LevelDetail / size - random2;
+					ChunkTileV = (texture / size + 1) / (float)size - (float)(i2) / (float)LevelDetail / size - random1;
 
 					break;
 				default:
-					ChunkTileU = (float)((texture % size) / (float)size + (float)i2 / (float)LevelDetail / size + random1);
-					ChunkTileV = (float)((texture / size) / (float)size + (float)j2 / (float)LevelDetail / size + random2);
+					ChunkTileU = (texture % size) / (float)size + (float)i2 / (float)LevelDetail / size + random1;
+					ChunkTileV = (texture / size) / (float)size + (float)j2 / (float)LevelDetail / size + random2;
 					
 					break;
 			}
@@ -2323,11 +2321,11 @@ namespace WAPlayer.Adventures
         /// <summary>
         /// Update the .abf file to v1.16 v1.08A format.
         /// </summary>
-        public void UpdateLevelFile(string ex)
+        public void UpdateLevelFile(string fileName)
         {
 	        QuaveRia.Util.Logger.Debug("Updating Level File");
 	        
-			using (System.IO.FileStream file = System.IO.File.Open(ex, System.IO.FileMode.Open))
+			using (System.IO.FileStream file = System.IO.File.Open(fileName, System.IO.FileMode.Open))
 			{
 				using (System.IO.BinaryReader reader = new System.IO.BinaryReader(file))
 				{

@@ -389,11 +389,11 @@ namespace WAPlayer.Adventures
             AdventuresCore.SpellActive = false;
             AdventuresCore.CurrentSpell = -1;
             AdventuresCore.IndigoActive = 0;
-            for (var txt2Num = 0; txt2Num <= 99; txt2Num++)
+            for (var slot = 0; slot <= 99; slot++)
             {
-                if (AdventuresCore.InventoryItem[txt2Num] == 1001)
+                if (AdventuresCore.InventoryItem[slot] == 1001)
                 {
-                    AdventuresCore.InventoryTexture[txt2Num] = 23;
+                    AdventuresCore.InventoryTexture[slot] = 23;
                     AdventuresCore.CurrentSpellPower = 0;
                     AdventuresCore.IndigoActive = 0;
                     WAPlayer.Menu.MenuIcons.DeleteIcon(0);

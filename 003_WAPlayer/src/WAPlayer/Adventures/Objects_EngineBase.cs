@@ -923,7 +923,7 @@ namespace WAPlayer.Adventures
             QuaveRia.ObjectsWOITypeDefine.GameObjects[i].TextureName = "";
             QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Entity = QuaveRia.MeshControl.CreateIceFloatMesh();
             QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Texture = null;
-            QuaveRia.ObjectsWOITypeDefine.GameObjects[i].DestructionType = 0;
+            QuaveRia.ObjectsWOITypeDefine.GameObjects[i].DestructionType = (int)DestructionTypes.NONE;
             QuaveRia.ObjectsWOITypeDefine.GameObjects[i].Active = 501;
             QuaveRia.ObjectsWOITypeDefine.GameObjects[i].ActivationSpeed = 20;
             QuaveRia.ObjectsWOITypeDefine.GameObjects[i].ActivationType = 2;

@@ -175,8 +175,8 @@ namespace WAPlayer.Adventures {
 			}
 			for (int j = 1; j <= bounds; j++) {
 				ObjectsWOITypeDefine.GameObjects[i].ObjData[3] = AdventuresCore.LevelTileLogic[x + -j * dx, y + -j * dy];
-				AdventuresCore.LevelTileLogic[x + -j * dx, y + -j * dy] = 0;
-				AdventuresCore.LevelTileLogic[x + j * dx, y + j * dy] = 0;
+				AdventuresCore.LevelTileLogic[x + -j * dx, y + -j * dy] = (int)LevelTileTypes.GROUND;
+				AdventuresCore.LevelTileLogic[x + j * dx, y + j * dy] = (int)LevelTileTypes.GROUND;
 			}
 		}
 		public static void DeactivateFlipBridge(int i) {
