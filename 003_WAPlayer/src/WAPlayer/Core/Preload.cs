@@ -17,13 +17,13 @@ namespace WAPlayer.Core
 
             //custom mouse/level cursor
 			AdventuresCore.LevelCursor = Blitz3D.CreateMesh(null);
-			Surface entity = Blitz3D.CreateSurface(AdventuresCore.LevelCursor, null);
-			Blitz3D.AddVertex(entity, -0.5f, 0f, 0.5f, 0f, 0f, 1f);
-			Blitz3D.AddVertex(entity, 0.5f, 0f, 0.5f, 0.25f, 0f, 1f);
-			Blitz3D.AddVertex(entity, -0.5f, 0f, -0.5f, 0f, 0.25f, 1f);
-			Blitz3D.AddVertex(entity, 0.5f, 0f, -0.5f, 0.25f, 0.25f, 1f);
-			Blitz3D.AddTriangle(entity, 0, 1, 2);
-			Blitz3D.AddTriangle(entity, 2, 1, 3);
+			Surface cursorSurface = Blitz3D.CreateSurface(AdventuresCore.LevelCursor, null);
+			Blitz3D.AddVertex(cursorSurface, -0.5f, 0f, 0.5f, 0f, 0f, 1f);
+			Blitz3D.AddVertex(cursorSurface, 0.5f, 0f, 0.5f, 0.25f, 0f, 1f);
+			Blitz3D.AddVertex(cursorSurface, -0.5f, 0f, -0.5f, 0f, 0.25f, 1f);
+			Blitz3D.AddVertex(cursorSurface, 0.5f, 0f, -0.5f, 0.25f, 0.25f, 1f);
+			Blitz3D.AddTriangle(cursorSurface, 0, 1, 2);
+			Blitz3D.AddTriangle(cursorSurface, 2, 1, 3);
 			Blitz3D.UpdateNormals(AdventuresCore.LevelCursor);
 			Blitz3D.EntityAlpha(AdventuresCore.LevelCursor, 0.5f);
 			Blitz3D.EntityOrder(AdventuresCore.LevelCursor, -50);
@@ -31,13 +31,13 @@ namespace WAPlayer.Core
 			Blitz3D.EntityTexture(AdventuresCore.LevelCursor, texture, 0, 0);
 			Blitz3D.PositionEntity(AdventuresCore.LevelCursor, 50f, 50f, 50f, false);
             AdventuresCore.MouseCursor = Blitz3D.CreateMesh(GlobalDefines.LevelCamera);
-			Surface entity2 = Blitz3D.CreateSurface(AdventuresCore.MouseCursor, null);
-			Blitz3D.AddVertex(entity2, -1f, 1f, 0f, 0.75f, 0f, 1f);
-			Blitz3D.AddVertex(entity2, 1f, 1f, 0f, 1f, 0f, 1f);
-			Blitz3D.AddVertex(entity2, -1f, -1f, 0f, 0.75f, 0.25f, 1f);
-			Blitz3D.AddVertex(entity2, 1f, -1f, 0f, 1f, 0.25f, 1f);
-			Blitz3D.AddTriangle(entity2, 0, 1, 2);
-			Blitz3D.AddTriangle(entity2, 2, 1, 3);
+			Surface mouseSurface = Blitz3D.CreateSurface(AdventuresCore.MouseCursor, null);
+			Blitz3D.AddVertex(mouseSurface, -1f, 1f, 0f, 0.75f, 0f, 1f);
+			Blitz3D.AddVertex(mouseSurface, 1f, 1f, 0f, 1f, 0f, 1f);
+			Blitz3D.AddVertex(mouseSurface, -1f, -1f, 0f, 0.75f, 0.25f, 1f);
+			Blitz3D.AddVertex(mouseSurface, 1f, -1f, 0f, 1f, 0.25f, 1f);
+			Blitz3D.AddTriangle(mouseSurface, 0, 1, 2);
+			Blitz3D.AddTriangle(mouseSurface, 2, 1, 3);
 			Blitz3D.UpdateNormals(AdventuresCore.MouseCursor);
 			Blitz3D.EntityAlpha(AdventuresCore.MouseCursor, 0.8f);
 			Blitz3D.EntityOrder(AdventuresCore.MouseCursor, -51);

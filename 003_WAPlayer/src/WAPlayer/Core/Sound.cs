@@ -26,16 +26,16 @@ namespace WAPlayer.Core
 				SoundDefine.SoundFXVolume[i] = 1f * SoundDefine.GlobalSoundVolume;
 				return;
 			}
-			float f = (float)Math.Pow((double)(x - (int)Blitz3D.EntityX(GlobalDefines.LevelCamera, false)), 2.0) + (float)Math.Pow((double)(y - (int)(-Blitz3D.EntityZ(GlobalDefines.LevelCamera, false) - 10f)), 2.0);
-			if (f < 16f)
+			float distanceSquared = (float)Math.Pow((double)(x - (int)Blitz3D.EntityX(GlobalDefines.LevelCamera, false)), 2.0) + (float)Math.Pow((double)(y - (int)(-Blitz3D.EntityZ(GlobalDefines.LevelCamera, false) - 10f)), 2.0);
+			if (distanceSquared < 16f)
 			{
 				SoundDefine.SoundFXVolume[i] = 1f * SoundDefine.GlobalSoundVolume;
 				return;
 			}
-			float num = (1f - (f - 9f) / 64f) * SoundDefine.GlobalSoundVolume;
-			if (num > 0f && num > SoundDefine.SoundFXVolume[i])
+			float volume = (1f - (distanceSquared - 9f) / 64f) * SoundDefine.GlobalSoundVolume;
+			if (volume > 0f && volume > SoundDefine.SoundFXVolume[i])
 			{
-				SoundDefine.SoundFXVolume[i] = num;
+				SoundDefine.SoundFXVolume[i] = volume;
 			}
 		}
 

@@ -877,11 +877,11 @@ public static class Menu {
             MenuDefine.HasProcessedUsers = 1;
             for (int loop = 0; loop < MenuDefine.NofCustomLevels; loop++)
             {
-                string australia = MenuDefine.CustomLevelListCreator[loop];
+                string creator = MenuDefine.CustomLevelListCreator[loop];
                 int exists = 0;
                 for (int found = 0; found <= MenuDefine.UsernameCount; found++)
                 {
-                    if (MenuDefine.Usernames[found] != null && string.Compare(MenuDefine.Usernames[found], australia, true) == 0)
+                    if (MenuDefine.Usernames[found] != null && string.Compare(MenuDefine.Usernames[found], creator, true) == 0)
                     {
                         exists = found;
                     }
@@ -890,7 +890,7 @@ public static class Menu {
                 if (exists == 0)
                 {
                     MenuDefine.UsernameCount++;
-                    MenuDefine.Usernames[MenuDefine.UsernameCount] = australia;
+                    MenuDefine.Usernames[MenuDefine.UsernameCount] = creator;
                     MenuDefine.UserProgress[MenuDefine.UsernameCount] = 2;
                     exists = MenuDefine.UsernameCount;
                 }
@@ -917,11 +917,11 @@ public static class Menu {
 
         for (int loop = 0; loop < MenuDefine.NofCustomLevels; loop++)
         {
-            string australia = MenuDefine.CustomLevelListCreator[loop];
+            string creator = MenuDefine.CustomLevelListCreator[loop];
             int exists = 0;
             for (int found = 1; found <= MenuDefine.UsernameCount; found++)
             {
-                if (string.Compare(MenuDefine.Usernames[found], australia, true) == 0)
+                if (string.Compare(MenuDefine.Usernames[found], creator, true) == 0)
                 {
                     exists = found;
                 }
@@ -956,11 +956,11 @@ public static class Menu {
                 myTag = Blitz3D.NextFile(cDir);
                 if (Blitz3D.Right(myTag, 4).ToUpper() == ".TAG")
                 {
-                    string australia = Blitz3D.Left(myTag, myTag.Length - 4);
+                    string tagName = Blitz3D.Left(myTag, myTag.Length - 4);
 
                     for (int found = 17; found <= MenuDefine.NofCustomTags; found++)
                     {
-                        if (string.Compare(MenuDefine.CustomTag[found], australia, true) == 0)
+                        if (string.Compare(MenuDefine.CustomTag[found], tagName, true) == 0)
                         {
                             exists = found;
                             Blitz3D.CloseDir(cDir);

@@ -235,7 +235,7 @@ namespace WAPlayer.Menu
                     Blitz3D.EntityAlpha(Player.CloudPlane, (0.88f / 0.9f) - (0.3f * GameMath.Sin(((float)(MenuDefine.MenuTimer - 350)) / 3.61f)));
                     Blitz3D.TranslateEntity(Player.CloudPlane, 0.0025f + ((float)(MenuDefine.MenuTimer - 350) / 130000), 0.001f, 0);
                     Blitz3D.ScaleTexture(Player.CloudPlaneTexture, 1f + (float)(MenuDefine.MenuTimer - 350) / 900, 1f + (float)(MenuDefine.MenuTimer - 350) / 900);
-                    Blitz3D.ChannelVolume(SoundDefine.MusicChannel, SoundDefine.GlobalMusicVolume * (1f - (float)(MenuDefine.MenuTimer - 350f) / 650));
+                    Blitz3D.ChannelVolume(SoundDefine.MusicChannel, SoundDefine.GlobalMusicVolume * (1f - (MenuDefine.MenuTimer - 350f) / 650));
                 }
                 else if (MenuDefine.MenuTimer == 1000)
                 {
@@ -335,7 +335,7 @@ namespace WAPlayer.Menu
                     if (MenuDefine.MenuTimer < 1000 + 2400)
                     {
                         Particles.DisplayText("IS THIS THE END OF WONDERLAND?", 10, 20, 1, 1, (int)(255f * GameMath.Sin((-3040 + MenuDefine.MenuTimer) / 2)), 0, 0);
-                        Blitz3D.ChannelVolume(SoundDefine.MusicChannel, SoundDefine.GlobalMusicVolume * (1 - ((float)(MenuDefine.MenuTimer - 3040f) / 360)));
+                        Blitz3D.ChannelVolume(SoundDefine.MusicChannel, SoundDefine.GlobalMusicVolume * (1 - ((MenuDefine.MenuTimer - 3040f) / 360)));
                     }
                     else if (MenuDefine.MenuTimer == 1000 + 2400)
                     {
@@ -496,7 +496,7 @@ namespace WAPlayer.Menu
                     }
                     if (MenuDefine.MenuTimer > 2 * 450)
                     {
-                        Blitz3D.AmbientLight(250 - (float)2.5f * (MenuDefine.MenuTimer - 2 * 450), 250 - (float)2.5f * (MenuDefine.MenuTimer - 2 * 450), 250 - (float)2.5f * (MenuDefine.MenuTimer - 2 * 450));
+                        Blitz3D.AmbientLight(250 - 2.5f * (MenuDefine.MenuTimer - 2 * 450), 250 - 2.5f * (MenuDefine.MenuTimer - 2 * 450), 250 - 2.5f * (MenuDefine.MenuTimer - 2 * 450));
                     }
                 }
                 else if (MenuDefine.MenuTimer == 2 * 500)

@@ -203,38 +203,38 @@ namespace WAPlayer.Menu.Gui
                 DisplayText(s, (18f + (30 - s.Length) / 2f) / 1.5f, 11f / 3f, 1.5f, 1f, byte.MaxValue, byte.MaxValue, 0);
             }
 
-            short red = byte.MaxValue;
+            short blue = byte.MaxValue;
 
             if (currentMenuLine == 0)
             {
-                red = 0;
+                blue = 0;
             }
 
             s = "Hat";
-            DisplayText(s, 20f + (30 - s.Length) / 2f, 9f, 1f, 1f, byte.MaxValue, byte.MaxValue, red);
-            red = byte.MaxValue;
+            DisplayText(s, 20f + (30 - s.Length) / 2f, 9f, 1f, 1f, byte.MaxValue, byte.MaxValue, blue);
+            blue = byte.MaxValue;
 
             if (currentMenuLine == 1)
             {
-                red = 0;
+                blue = 0;
             }
 
             s = "Eyes/Shoes";
-            DisplayText(s, 20f + (30 - s.Length) / 2f, 10f, 1f, 1f, byte.MaxValue, byte.MaxValue, red);
-            red = byte.MaxValue;
+            DisplayText(s, 20f + (30 - s.Length) / 2f, 10f, 1f, 1f, byte.MaxValue, byte.MaxValue, blue);
+            blue = byte.MaxValue;
 
             if (currentMenuLine == 2)
             {
-                red = 0;
+                blue = 0;
             }
 
             s = "Glasses";
-            DisplayText(s, 20f + (30 - s.Length) / 2f, 11f, 1f, 1f, byte.MaxValue, byte.MaxValue, red);
-            red = byte.MaxValue;
+            DisplayText(s, 20f + (30 - s.Length) / 2f, 11f, 1f, 1f, byte.MaxValue, byte.MaxValue, blue);
+            blue = byte.MaxValue;
 
             if (currentMenuLine == 3)
             {
-                red = 0;
+                blue = 0;
             }
 
             if (PlayerSizeZ < 0.03)
@@ -258,12 +258,12 @@ namespace WAPlayer.Menu.Gui
                 s = "Height: Huge";
             }
 
-            DisplayText(s, 20f + (30 - s.Length) / 2f, 12f, 1f, 1f, byte.MaxValue, byte.MaxValue, red);
-            red = byte.MaxValue;
+            DisplayText(s, 20f + (30 - s.Length) / 2f, 12f, 1f, 1f, byte.MaxValue, byte.MaxValue, blue);
+            blue = byte.MaxValue;
 
             if (currentMenuLine == 4)
             {
-                red = 0;
+                blue = 0;
             }
 
             if (PlayerSizeX < 0.03)
@@ -286,12 +286,12 @@ namespace WAPlayer.Menu.Gui
                 s = "Width: Huge";
             }
 
-            DisplayText(s, 20f + (30 - s.Length) / 2f, 13f, 1f, 1f, byte.MaxValue, byte.MaxValue, red);
-            red = byte.MaxValue;
+            DisplayText(s, 20f + (30 - s.Length) / 2f, 13f, 1f, 1f, byte.MaxValue, byte.MaxValue, blue);
+            blue = byte.MaxValue;
 
             if (currentMenuLine == 5)
             {
-                red = 0;
+                blue = 0;
             }
 
             switch (PlayerVoice)
@@ -310,15 +310,15 @@ namespace WAPlayer.Menu.Gui
                     break;
             }
 
-            DisplayText(s, 20f + (30 - s.Length) / 2f, 14f, 1f, 1f, byte.MaxValue, byte.MaxValue, red);
-            red = byte.MaxValue;
+            DisplayText(s, 20f + (30 - s.Length) / 2f, 14f, 1f, 1f, byte.MaxValue, byte.MaxValue, blue);
+            blue = byte.MaxValue;
 
             if (currentMenuLine == 6)
             {
-                red = 0;
+                blue = 0;
             }
 
-            red = byte.MaxValue;
+            blue = byte.MaxValue;
             s = "(click any above to change)";
             DisplayText(s, 20f + (30 - s.Length) / 2f, 15.5f, 1f, 1f, byte.MaxValue, byte.MaxValue, byte.MaxValue);
             int key = GetKey();

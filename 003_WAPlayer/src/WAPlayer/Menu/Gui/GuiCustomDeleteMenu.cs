@@ -116,8 +116,7 @@ namespace WAPlayer.Menu.Gui
                     }
                     CloseDir(myDir);
                     DeleteDir(GlobalDirName + "/Custom/Adventures/" + CustomLevelListFileName[CustomLevelListSelected]);
-                    int num = NofNewAdventures;
-                    for (int i = 1; i <= num; i++)
+                    for (int i = 1; i <= NofNewAdventures; i++)
                     {
                         if (NewAdventures[i] == CustomLevelListFileName[CustomLevelListSelected])
                         {

@@ -126,30 +126,30 @@ namespace WAPlayer.Menu.Gui
                 if (!string.IsNullOrEmpty(CustomHubListName[i + CustomLevelListStart]))
                 {
                     int red = 200;
-                    int green = 200;
+                    int blue = 200;
                     float num = 0f;
                     if (CustomLevelListSelected == -16)
                     {
                         if (MouseY() >= (90f + i * 26.5f) * GfxHeight / 600f && MouseY() < (90f + (i + 1) * 26.5f) * GfxHeight / 600f && MouseX() < 750 * GfxWidth / 800f)
                         {
                             red = 255;
-                            green = 150;
+                            blue = 150;
                             num = 0.2f;
                         }
                     }
                     else if (CustomLevelListSelected == i + CustomLevelListStart)
                     {
                         red = 255;
-                        green = 255;
+                        blue = 255;
                         num = 0f;
                     }
                     if (Widescreen)
                     {
-                        DisplayText(CustomHubListName[i + CustomLevelListStart], -11f + num * Sin((MenuTimer % 360f)), 4.5f + num * Cos((MenuTimer % 360f)) + i * 1.5f, 0.7f, 1f, red, red, green);
+                        DisplayText(CustomHubListName[i + CustomLevelListStart], -11f + num * Sin((MenuTimer % 360f)), 4.5f + num * Cos((MenuTimer % 360f)) + i * 1.5f, 0.7f, 1f, red, red, blue);
                     }
                     else
                     {
-                        DisplayText(CustomHubListName[i + CustomLevelListStart], 1f + num * Sin((MenuTimer % 360f)), 4.5f + num * Cos((MenuTimer % 360f)) + i * 1.5f, 0.7f, 1f, red, red, green);
+                        DisplayText(CustomHubListName[i + CustomLevelListStart], 1f + num * Sin((MenuTimer % 360f)), 4.5f + num * Cos((MenuTimer % 360f)) + i * 1.5f, 0.7f, 1f, red, red, blue);
                     }
                 }
             }
@@ -253,7 +253,7 @@ namespace WAPlayer.Menu.Gui
             }
             Mouse1 = MouseDown(1);
             Mouse2 = MouseDown(2);
-            int num2 = MouseZSpeed();
+            int mouseScroll = MouseZSpeed();
             if (Mouse1 || Mouse2)
             {
                 if (MouseGameMode == MouseGameModes.Responsive)
@@ -315,12 +315,12 @@ namespace WAPlayer.Menu.Gui
                     }
                 }
             }
-            if (num2 == -1 && NofCustomHubs > 15)
+            if (mouseScroll == -1 && NofCustomHubs > 15)
             {
                 CustomLevelListStart += 3;
                 PlaySoundFXNow(130);
             }
-            if (num2 == 1 && NofCustomHubs > 15)
+            if (mouseScroll == 1 && NofCustomHubs > 15)
             {
                 CustomLevelListStart -= 3;
                 PlaySoundFXNow(130);

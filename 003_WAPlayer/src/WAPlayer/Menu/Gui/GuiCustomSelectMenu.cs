@@ -118,8 +118,8 @@ namespace WAPlayer.Menu.Gui
                     Blitz3D.FreeEntity(MenuDefine.TitleMenuEntity[i2]);
                     MenuDefine.TitleMenuEntity[i2] = Blitz3D.CopyEntity(GlobalGraphicsDefine.StarMesh);
                     Blitz3D.RotateEntity(MenuDefine.TitleMenuEntity[i2], -90, 0, 0);
-                    float tmpDist = GameMath.Rnd(0.8f, 1);
-                    Blitz3D.ScaleEntity(MenuDefine.TitleMenuEntity[i2], tmpDist, tmpDist, tmpDist);
+                    float scale = GameMath.Rnd(0.8f, 1);
+                    Blitz3D.ScaleEntity(MenuDefine.TitleMenuEntity[i2], scale, scale, scale);
                     Blitz3D.EntityFX(MenuDefine.TitleMenuEntity[i2], 1);
                     Blitz3D.PositionEntity(MenuDefine.TitleMenuEntity[i2], GameMath.Rnd(-60, 90), 65, 145);
                 }
@@ -612,8 +612,8 @@ namespace WAPlayer.Menu.Gui
                     Blitz3D.FreeEntity(MenuDefine.TitleMenuEntity[i2]);
                     MenuDefine.TitleMenuEntity[i2] = Blitz3D.CopyEntity(GlobalGraphicsDefine.StarMesh);
                     Blitz3D.RotateEntity(MenuDefine.TitleMenuEntity[i2], -90, 0, 0);
-                    float tmpDist = GameMath.Rnd(0.8f, 1);
-                    Blitz3D.ScaleEntity(MenuDefine.TitleMenuEntity[i2], tmpDist, tmpDist, tmpDist);
+                    float scale = GameMath.Rnd(0.8f, 1);
+                    Blitz3D.ScaleEntity(MenuDefine.TitleMenuEntity[i2], scale, scale, scale);
                     Blitz3D.EntityFX(MenuDefine.TitleMenuEntity[i2], 1);
                     Blitz3D.PositionEntity(MenuDefine.TitleMenuEntity[i2], GameMath.Rnd(-60, 90), 65, 145);
                 }
@@ -894,19 +894,19 @@ namespace WAPlayer.Menu.Gui
                                         int j4 = 0;
                                         while (j4 < MenuDefine.NofCustomLevels)
                                         {
-                                            bool tmpDir = true;
+                                            bool notArchived = true;
                                             Dir tmpFileDir = Blitz3D.ReadDir(GlobalDefines.GlobalDirName + "/Custom/Adventures/" + MenuDefine.CustomLevelListFileName[j4]);
 
                                             string tmpFileName;
                                             do
                                             {
                                                 tmpFileName = Blitz3D.NextFile(tmpFileDir);
-                                                if (Blitz3D.Right(tmpFileName, 4).ToUpper() == ".TAG") tmpDir = false;
+                                                if (Blitz3D.Right(tmpFileName, 4).ToUpper() == ".TAG") notArchived = false;
                                             } while (!string.IsNullOrEmpty(tmpFileName));
 
                                             Blitz3D.CloseDir(tmpFileDir);
 
-                                            if (tmpDir)
+                                            if (notArchived)
                                             {
                                                 MenuDefine.NofSelectedUserAdventures++;
                                                 MenuDefine.SelectedUserAdventures[MenuDefine.NofSelectedUserAdventures] = j4;
@@ -1120,8 +1120,8 @@ namespace WAPlayer.Menu.Gui
                     Blitz3D.FreeEntity(MenuDefine.TitleMenuEntity[i2]);
                     MenuDefine.TitleMenuEntity[i2] = Blitz3D.CopyEntity(GlobalGraphicsDefine.StarMesh);
                     Blitz3D.RotateEntity(MenuDefine.TitleMenuEntity[i2], -90, 0, 0);
-                    float tmpDist = GameMath.Rnd(0.8f, 1);
-                    Blitz3D.ScaleEntity(MenuDefine.TitleMenuEntity[i2], tmpDist, tmpDist, tmpDist);
+                    float scale = GameMath.Rnd(0.8f, 1);
+                    Blitz3D.ScaleEntity(MenuDefine.TitleMenuEntity[i2], scale, scale, scale);
                     Blitz3D.EntityFX(MenuDefine.TitleMenuEntity[i2], 1);
                     Blitz3D.PositionEntity(MenuDefine.TitleMenuEntity[i2], GameMath.Rnd(-60, 90), 65, 145);
                 }

@@ -80,13 +80,13 @@ namespace WAPlayer.Menu.Gui
             MenuDefine.DialogTimer = 0;
             MenuDefine.IconHelpText[9] = "Close";
 
-            float tempClouds = 0;
+            float extraWidth = 0;
             // rucksack dialog background plane
             Surface surface = Blitz3D.GetSurface(MenuDefine.DialogBackgroundEntity, 1);
-            Blitz3D.VertexCoords(surface, 0, -2.2f - tempClouds, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems, 5);
-            Blitz3D.VertexCoords(surface, 1, 2.2f + tempClouds, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems, 5);
-            Blitz3D.VertexCoords(surface, 2, -2.2f - tempClouds, -0.16f * MenuDefine.CurrentMenuNofItems, 5);
-            Blitz3D.VertexCoords(surface, 3, 2.2f + tempClouds, -0.16f * MenuDefine.CurrentMenuNofItems, 5);
+            Blitz3D.VertexCoords(surface, 0, -2.2f - extraWidth, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems, 5);
+            Blitz3D.VertexCoords(surface, 1, 2.2f + extraWidth, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems, 5);
+            Blitz3D.VertexCoords(surface, 2, -2.2f - extraWidth, -0.16f * MenuDefine.CurrentMenuNofItems, 5);
+            Blitz3D.VertexCoords(surface, 3, 2.2f + extraWidth, -0.16f * MenuDefine.CurrentMenuNofItems, 5);
             MenuDefine.DialogBackgroundSize = 70;
         }
 

@@ -103,7 +103,7 @@ namespace WAPlayer.Menu.Gui
             if( MenuDefine.menuType == Episodes.WAUT )
             {
 
-                Blitz3D.PositionEntity( MenuDefine.TitleMenuEntity[79], 30 + 2 * GameMath.Sin( MenuDefine.MenuTimer / 3 % 360 ), -10, 10 + 6 * GameMath.Cos( (int)(MenuDefine.MenuTime / 10) % 360 ) );
+                Blitz3D.PositionEntity( MenuDefine.TitleMenuEntity[79], 30 + 2 * GameMath.Sin( MenuDefine.MenuTimer / 3 % 360 ), -10, 10 + 6 * GameMath.Cos( (MenuDefine.MenuTime / 10) % 360 ) );
 
                 // position clouds and stars
                 for (int z = 81; z <= 99; z++)

@@ -42,14 +42,14 @@ namespace WAPlayer.Menu.Gui
             MenuDefine.DialogTimer = 0;
             MenuDefine.IconHelpText[9] = "Close";
 
-            float sf1 = 0f;
-            Surface dfsurf07 = Blitz3D.GetSurface(MenuDefine.DialogBackgroundEntity, 0x1);
-            Blitz3D.VertexCoords(dfsurf07, 0, -2.2f - sf1, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
+            float extraWidth = 0f;
+            Surface surface = Blitz3D.GetSurface(MenuDefine.DialogBackgroundEntity, 0x1);
+            Blitz3D.VertexCoords(surface, 0, -2.2f - extraWidth, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
                 5f);
-            Blitz3D.VertexCoords(dfsurf07, 1, 2.2f + sf1, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
+            Blitz3D.VertexCoords(surface, 1, 2.2f + extraWidth, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
                 5f);
-            Blitz3D.VertexCoords(dfsurf07, 2, -2.2f - sf1, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
-            Blitz3D.VertexCoords(dfsurf07, 3, 2.2f + sf1, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
+            Blitz3D.VertexCoords(surface, 2, -2.2f - extraWidth, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
+            Blitz3D.VertexCoords(surface, 3, 2.2f + extraWidth, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
             Blitz3D.ShowEntity(MenuDefine.DialogBackgroundEntity);
             MenuDefine.DialogBackgroundSize = 70;
         }
@@ -79,10 +79,10 @@ namespace WAPlayer.Menu.Gui
                         Level.AmbientBlueGoal2 = Level.AmbientBlueGoal;
                     }
 
-                    string hungs1 = DateTime.Today.ToString("dd-MMM-yyyy").Substring(3, 4) +
+                    string savedAt = DateTime.Today.ToString("dd-MMM-yyyy").Substring(3, 4) +
                                     DateTime.Today.ToString("dd-MM-yyyy").Substring(0, 2) + " ";
-                    hungs1 = hungs1 + " " + DateTime.Now.ToString("HH:mm:ss");
-                    AdventuresCore.SaveGame(MenuDefine.GameSlotToBeSaved, hungs1,
+                    savedAt = savedAt + " " + DateTime.Now.ToString("HH:mm:ss");
+                    AdventuresCore.SaveGame(MenuDefine.GameSlotToBeSaved, savedAt,
                         MenuDefine.AdventureTitle4Saving);
                     Menu.EndMenu();
 

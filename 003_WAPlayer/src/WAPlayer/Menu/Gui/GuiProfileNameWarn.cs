@@ -17,7 +17,7 @@ namespace WAPlayer.Menu.Gui
 
         public override void OnInit()
         {
-            if (MenuDefine.menuType == (Episodes) 1)
+            if (MenuDefine.menuType == Episodes.TurokMenu)
             {
                 if (MenuDefine.TitleMenuEntity[0] == null)
                 {
@@ -38,7 +38,7 @@ namespace WAPlayer.Menu.Gui
 
             Blitz3D.EntityAlpha(MenuDefine.TitleMenuEntity[60], 1f);
 
-            if (MenuDefine.menuType == 0)
+            if (MenuDefine.menuType == Episodes.Turok3)
             {
                 Blitz3D.PositionEntity(MenuDefine.TitleMenuEntity[60], 0f, 0.3f, 2f, false);
             }
@@ -57,7 +57,7 @@ namespace WAPlayer.Menu.Gui
         {
             Blitz3D.ShowEntity(AdventuresCore.MouseCursor);
             AdventuresCore.MouseCursorVisible = true;
-            if (MenuDefine.menuType == (Episodes) 0)
+            if (MenuDefine.menuType == Episodes.Turok3)
             {
                 Blitz3D.EntityAlpha(MenuDefine.TitleMenuEntity[1], 1f);
                 Blitz3D.EntityAlpha(MenuDefine.TitleMenuEntity[2], 1f);
@@ -95,7 +95,7 @@ namespace WAPlayer.Menu.Gui
                     false);
             }
 
-            if (MenuDefine.menuType == (Episodes) 2)
+            if (MenuDefine.menuType == Episodes.T2Classic)
             {
                 Blitz3D.PositionEntity(MenuDefine.TitleMenuEntity[79],
                     30f + 2f * GameMath.Sin(MenuDefine.MenuTimer / 3 % 360),
@@ -148,7 +148,7 @@ namespace WAPlayer.Menu.Gui
                     false);
             }
 
-            if (MenuDefine.menuType == (Episodes) 3)
+            if (MenuDefine.menuType == Episodes.TCCampaign)
             {
                 Blitz3D.PositionTexture(
                     MenuDefine.TitleMenuTexture[79],

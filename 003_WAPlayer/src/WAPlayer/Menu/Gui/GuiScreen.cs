@@ -21,22 +21,22 @@ namespace WAPlayer.Menu.Gui
             MenuDefine.IconSize[9] = 1;
             MenuDefine.DialogTimer = 0;
             MenuDefine.IconHelpText[9] = "Close";
-            float sf1 = 0f;
-            Surface dfsurf07 = Blitz3D.GetSurface(MenuDefine.DialogBackgroundEntity, 0x1);
-            Blitz3D.VertexCoords(dfsurf07, 0, -2.2f - sf1, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
+            float extraWidth = 0f;
+            Surface surface = Blitz3D.GetSurface(MenuDefine.DialogBackgroundEntity, 0x1);
+            Blitz3D.VertexCoords(surface, 0, -2.2f - extraWidth, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
                 5f);
-            Blitz3D.VertexCoords(dfsurf07, 1, 2.2f + sf1, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
+            Blitz3D.VertexCoords(surface, 1, 2.2f + extraWidth, 0.2f + 0.16f * MenuDefine.CurrentMenuNofItems,
                 5f);
-            Blitz3D.VertexCoords(dfsurf07, 2, -2.2f - sf1, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
-            Blitz3D.VertexCoords(dfsurf07, 3, 2.2f + sf1, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
+            Blitz3D.VertexCoords(surface, 2, -2.2f - extraWidth, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
+            Blitz3D.VertexCoords(surface, 3, 2.2f + extraWidth, -0.16f * MenuDefine.CurrentMenuNofItems, 5f);
             Blitz3D.HideEntity(MenuDefine.DialogBackgroundEntity);
-            if (MenuDefine.menuType != (Episodes) 1)
+            if (MenuDefine.menuType != Episodes.TurokMenu)
             {
-                int hung1;
+                int i;
                 
-                for (hung1 = 78; hung1 <= 99; ++hung1)
+                for (i = 78; i <= 99; ++i)
                 {
-                    Blitz3D.ShowEntity(MenuDefine.TitleMenuEntity[hung1]);
+                    Blitz3D.ShowEntity(MenuDefine.TitleMenuEntity[i]);
                 }
             }
 
@@ -68,11 +68,11 @@ namespace WAPlayer.Menu.Gui
             Blitz3D.RotateEntity(Level.LevelLight, 35f, -35f, 0f, false);
             Blitz3D.CameraFogMode(GlobalDefines.LevelCamera, 0);
             Blitz3D.CameraRange(GlobalDefines.LevelCamera, 0.1f, 1000f);
-            int hung;
+            int slot;
 
-            for (hung = 0; hung <= 79; ++hung)
+            for (slot = 0; slot <= 79; ++slot)
             {
-                MenuIcons.DeleteIcon(hung);
+                MenuIcons.DeleteIcon(slot);
             }
 
             MenuDefine.DialogBackgroundSize = 70;

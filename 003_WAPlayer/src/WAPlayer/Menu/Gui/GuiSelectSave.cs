@@ -134,9 +134,9 @@ namespace WAPlayer.Menu.Gui
                 Blitz3D.RotateEntity(Level.LevelLight, 35, -35, 0);
                 Blitz3D.CameraFogMode(GlobalDefines.LevelCamera, 0);
                 Blitz3D.CameraRange(GlobalDefines.LevelCamera, 0.1f, 1000);
-                for (var currentMenuLine = 0; currentMenuLine <= 79; currentMenuLine++)
+                for (var slot = 0; slot <= 79; slot++)
                 {
-                    DeleteIcon(currentMenuLine);
+                    DeleteIcon(slot);
                 }
             }
             DialogBackgroundSize = 70;

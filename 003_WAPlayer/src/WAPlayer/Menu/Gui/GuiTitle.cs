@@ -98,20 +98,20 @@ namespace WAPlayer.Menu.Gui
                         FreeEntity(TitleMenuEntity[i]);
                         TitleMenuEntity[i] = CopyEntity(StarMesh, null);
                         RotateEntity(TitleMenuEntity[i], -90, 0, 0);
-                        float r = (float)GameMath.Rnd(0.8f, 1.0f);
+                        float r = GameMath.Rnd(0.8f, 1.0f);
                         ScaleEntity(TitleMenuEntity[i], r, r, r);
                         EntityFX(TitleMenuEntity[i], 1);
-                        PositionEntity(TitleMenuEntity[i], (float)GameMath.Rnd(-60, 90), 65, 145);
+                        PositionEntity(TitleMenuEntity[i], GameMath.Rnd(-60, 90), 65, 145);
                     }
                     TurnEntity(TitleMenuEntity[i], 0, 0.5f, 0);
                 }
 
                 RotateEntity(TitleMenuEntity[60], -90, 0, 0);
-                TurnEntity(TitleMenuEntity[60], 0, 5 * (float)GameMath.Sin(MenuTimer % 360), 0);
+                TurnEntity(TitleMenuEntity[60], 0, 5 * GameMath.Sin(MenuTimer % 360), 0);
             }
             if (menuType == Episodes.T2Classic)
             {
-                PositionEntity(TitleMenuEntity[79], 30 + 2 * (float)GameMath.Sin((MenuTimer / 3) % 360), -10, 10 + 6 * (float)GameMath.Cos((MenuTime / 10) % 360));
+                PositionEntity(TitleMenuEntity[79], 30 + 2 * GameMath.Sin((MenuTimer / 3) % 360), -10, 10 + 6 * GameMath.Cos((MenuTime / 10) % 360));
                 for (int i = 81; i <= 99; i++)
                 {
                     TranslateEntity(TitleMenuEntity[i], -(i / 10000f), -(i * 2 / 10000f), 0);
@@ -120,16 +120,16 @@ namespace WAPlayer.Menu.Gui
                         FreeEntity(TitleMenuEntity[i]);
                         TitleMenuEntity[i] = CopyEntity(StarMesh, null);
                         RotateEntity(TitleMenuEntity[i], -90, 0, 0);
-                        float r = (float)GameMath.Rnd(0.8f, 1.0f);
+                        float r = GameMath.Rnd(0.8f, 1.0f);
                         ScaleEntity(TitleMenuEntity[i], r, r, r);
                         EntityFX(TitleMenuEntity[i], 1);
-                        PositionEntity(TitleMenuEntity[i], (float)GameMath.Rnd(-60, 90), 65, 145);
+                        PositionEntity(TitleMenuEntity[i], GameMath.Rnd(-60, 90), 65, 145);
                     }
                     TurnEntity(TitleMenuEntity[i], 0, 0.5f, 0);
                 }
 
                 RotateEntity(TitleMenuEntity[60], -90, 0, 0);
-                TurnEntity(TitleMenuEntity[60], 0, 5 * (float)GameMath.Sin(MenuTimer % 360), 0);
+                TurnEntity(TitleMenuEntity[60], 0, 5 * GameMath.Sin(MenuTimer % 360), 0);
             }
             if (menuType == Episodes.WA2C)
             {
@@ -144,7 +144,7 @@ namespace WAPlayer.Menu.Gui
                 TurnEntity(TitleMenuEntity[78], 0.1f, -0.15f, 0.02f);
 
                 RotateEntity(TitleMenuEntity[60], -90, 0, 0);
-                TurnEntity(TitleMenuEntity[60], 0, 5 * (float)GameMath.Sin(MenuTimer % 360), 0);
+                TurnEntity(TitleMenuEntity[60], 0, 5 * GameMath.Sin(MenuTimer % 360), 0);
             }
 
             //Hide cursors
@@ -225,7 +225,7 @@ namespace WAPlayer.Menu.Gui
                 //Logo done fading in
                 EntityAlpha(TitleMenuEntity[1], 0);
                 EntityAlpha(TitleMenuEntity[2], (MenuTimer - 500) / 300.0f);
-                Particles.DisplayText("PRESENTS", 21, 7.5f, 0.8f, 1.25f, (int)(55 + (MenuTimer - 700) / 2), (int)(55 + (MenuTimer - 700) / 2), (int)(55 + (MenuTimer - 700) / 2));
+                Particles.DisplayText("PRESENTS", 21, 7.5f, 0.8f, 1.25f, 55 + (MenuTimer - 700) / 2, 55 + (MenuTimer - 700) / 2, 55 + (MenuTimer - 700) / 2);
 
                 return;
             }
@@ -233,7 +233,7 @@ namespace WAPlayer.Menu.Gui
             if (MenuTimer < 900)
             {
                 //Wait for a bit after that, display logo
-                Particles.DisplayText("PRESENTS", 21, 7.5f, 0.8f, 1.25f, (int)(55 + (MenuTimer - 700) / 2), (int)(55 + (MenuTimer - 700) / 2), (int)(55 + (MenuTimer - 700) / 2));
+                Particles.DisplayText("PRESENTS", 21, 7.5f, 0.8f, 1.25f, 55 + (MenuTimer - 700) / 2, 55 + (MenuTimer - 700) / 2, 55 + (MenuTimer - 700) / 2);
 
                 return;
             }
@@ -242,7 +242,7 @@ namespace WAPlayer.Menu.Gui
             {
                 //Second logo is about to fade out as well
                 EntityAlpha(TitleMenuEntity[2], (999 - MenuTimer) / 100.0f);
-                Particles.DisplayText("PRESENTS", 21, 7.5f, 0.8f, 1.25f, (int)(1000 - MenuTimer), (int)(1000 - MenuTimer), (int)(1000 - MenuTimer));
+                Particles.DisplayText("PRESENTS", 21, 7.5f, 0.8f, 1.25f, 1000 - MenuTimer, 1000 - MenuTimer, 1000 - MenuTimer);
 
                 return;
             }
